@@ -1,0 +1,85 @@
+using System;
+using System.Text;
+using System.IO;
+
+namespace EBWin4
+{
+    public class HtmlRemoval
+    {
+        /// <summary>
+        /// Drops everything from '&lt;' to '&gt;' and keeps other text as it is, so entities are
+        /// not decoded. Each "&lt;img" tag is replaced by a bracketed file name from its src.
+        /// </summary>
+        public string StripTagsCharArray(string source)
+        {
+            StringBuilder sb = new StringBuilder();
+            sb.Capacity = 1024;
+
+            bool inTag = false;
+            for (int i = 0; i < source.Length; i++)
+            {
+                var let = source[i];
+                if (let == '<')
+                {
+                    // The match is case-sensitive, so "<IMG" is dropped with no placeholder.
+                    if (i + 4 <= source.Length && source.Substring(i, 4).CompareTo("<img") == 0)
+                    {
+                        // The tag is taken to end at the first '>' after this '<'.
+                        int inx = source.Substring(i).IndexOf('>');
+                        string str = ParseImg(source.Substring(i, inx + 1));
+                        sb.Append(str);
+                    }
+                    // inTag is still set so the img tag's own text is skipped after its
+                    // placeholder.
+                    inTag = true;
+                    continue;
+                }
+                if (let == '>') { inTag = false; continue; }
+                if (!inTag) sb.Append(let);
+            }
+            string result = sb.ToString();
+            sb = null;
+            return result;
+        }
+
+        private string ParseImg(string source)
+        {
+            string fname = null;
+
+            // Attributes are split on single spaces.
+            string[] items = source.Split(' ');
+
+            foreach (string inx in items)
+            {
+                if (inx.Substring(0, 4).CompareTo("<img") == 0)
+                {
+                    continue;
+                }
+                if (inx.Substring(0, 7).CompareTo("height=") == 0)
+                {
+                    int height = int.Parse(inx.Substring(8, inx.Length - 9));
+                }
+                else if (inx.Substring(0, 6).CompareTo("width=") == 0)
+                {
+                    int width = int.Parse(inx.Substring(7, inx.Length - 8));
+                }
+                else if (inx.Substring(0, 4).CompareTo("src=") == 0)
+                {
+                    fname = inx.Substring(12, inx.Length - 15);
+                }
+            }
+            if (fname != null)
+            {
+                // Only the file name without folder or extension is kept, e.g. a src ending in
+                // img/pic.bmp gives "[pic]".
+                string base1 = Path.GetFileNameWithoutExtension(fname);
+                return "[" + base1 + "]";
+            }
+            else
+            {
+                // With no src, the image leaves no placeholder.
+                return "";
+            }
+        }
+    }
+}
