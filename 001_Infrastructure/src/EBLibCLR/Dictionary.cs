@@ -778,6 +778,351 @@ namespace EBLibCLR
 
 
 
+        // <summary>
+        // SetDictionaryPath
+        // </summary>
+        public unsafe void SetDictionaryPath(string path)
+        {
+            Module1.SetDictionaryPath(this.pDictionary, path);
+            GC.KeepAlive(this);
+        }
+
+        // <summary>
+        // SetDictionaryPath2
+        // </summary>
+        public unsafe void SetDictionaryPath2(string path)
+        {
+            Module1.SetDictionaryPath2(this.pDictionary, path);
+            GC.KeepAlive(this);
+        }
+
+        // <summary>
+        // SetDataPath
+        // </summary>
+        public unsafe void SetDataPath(string path)
+        {
+            Module1.SetDataPath(this.pDictionary, path);
+            GC.KeepAlive(this);
+        }
+
+        // <summary>
+        // SelectGroup
+        // </summary>
+        public unsafe int SelectGroup(string grpFile, bool open)
+        {
+            int result = Module1.SelectGroup(this.pDictionary, grpFile, open);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // SaveGroup
+        // </summary>
+        public unsafe int SaveGroup(string grpFile)
+        {
+            int result = Module1.SaveGroup(this.pDictionary, grpFile);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // ReloadGroup
+        // </summary>
+        public unsafe int ReloadGroup(string grpFile)
+        {
+            int result = Module1.ReloadGroup(this.pDictionary, grpFile);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // AddCatalog
+        // </summary>
+        public unsafe int AddCatalog(string path)
+        {
+            int result = Module1.AddCatalog(this.pDictionary, path);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // SearchWord
+        // </summary>
+        public unsafe int SearchWord(string word)
+        {
+            int result = Module1.SearchWord(this.pDictionary, word);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // GetText
+        // </summary>
+        public unsafe string GetText()
+        {
+            string result = new string(Module1.GetText(this.pDictionary));
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // GetDictionaryName
+        // </summary>
+        public unsafe string GetDictionaryName(int dictno)
+        {
+            string result = new string(Module1.GetDictionaryName(this.pDictionary, dictno));
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // GetShortName
+        // </summary>
+        public unsafe string GetShortName(int dictno)
+        {
+            string result = new string(Module1.GetShortName(this.pDictionary, dictno));
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // GetDirName
+        // </summary>
+        public unsafe string GetDirName(int dictno)
+        {
+            string result = new string(Module1.GetDirName(this.pDictionary, dictno));
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // GetTextByAddr
+        // </summary>
+        public unsafe string GetTextByAddr(int dictno, uint page, int offs)
+        {
+            string result = new string(Module1.GetTextByAddr(this.pDictionary, dictno, page, offs));
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // GetRawTextByAddr
+        // </summary>
+        public unsafe string GetRawTextByAddr(int dictno, int page, int offs)
+        {
+            string result = new string(Module1.GetRawTextByAddr(this.pDictionary, dictno, page, offs));
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // GetTextByRowId
+        // </summary>
+        public unsafe string GetTextByRowId(int rowid)
+        {
+            string result = new string(Module1.GetTextByRowId(this.pDictionary, rowid));
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // SearchByID
+        // </summary>
+        public unsafe int SearchByID(string id, ref int rowid)
+        {
+            int result = Module1.SearchByID(this.pDictionary, id, ref rowid);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // GetPrevText
+        // </summary>
+        public unsafe string GetPrevText()
+        {
+            string result = new string(Module1.GetPrevText(this.pDictionary));
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // GetNextText
+        // </summary>
+        public unsafe string GetNextText()
+        {
+            string result = new string(Module1.GetNextText(this.pDictionary));
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // DumpInfo
+        // </summary>
+        public unsafe string DumpInfo(int dictno)
+        {
+            string result = new string(Module1.DumpInfo(this.pDictionary, dictno));
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // HexDump
+        // </summary>
+        public unsafe string HexDump(int dictno, int block)
+        {
+            string result = new string(Module1.HexDump(this.pDictionary, dictno, block));
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // ComplexSearch
+        // </summary>
+        public unsafe int ComplexSearch(int dictno, int cplxGrpNo, string entry1, string entry2, string entry3, string entry4, string entry5)
+        {
+            int result = Module1.ComplexSearch(this.pDictionary, dictno, cplxGrpNo, entry1, entry2, entry3, entry4, entry5);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // addHistory
+        // </summary>
+        public unsafe void addHistory(int dictno, int page, short offs, int x, int y)
+        {
+            Module1.addHistory(this.pDictionary, dictno, page, offs, x, y);
+            GC.KeepAlive(this);
+        }
+
+        // <summary>
+        // getHistory
+        // </summary>
+        public unsafe int getHistory(int dir, int* h, int* page, short* offs, int* x, int* y)
+        {
+            int result = Module1.getHistory(this.pDictionary, dir, h, page, offs, x, y);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // SQLOpen
+        // </summary>
+        public unsafe int SQLOpen(string path)
+        {
+            int result = Module1.SQLOpen(this.pDictionary, path);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // SQLGetHeader
+        // </summary>
+        public unsafe int SQLGetHeader(ref string title, ref string subtitle, ref string copyright, ref string booksubtitle, ref string edition, ref string seriestitle, ref string bookauthor, ref string pubdate, ref string publisher, ref string isbn, ref string productid, ref int indexmask, ref int textype)
+        {
+            int result = Module1.SQLGetHeader(this.pDictionary, ref title, ref subtitle, ref copyright, ref booksubtitle, ref edition, ref seriestitle, ref bookauthor, ref pubdate, ref publisher, ref isbn, ref productid, ref indexmask, ref textype);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // SQLUpdateHeader
+        // </summary>
+        public unsafe int SQLUpdateHeader(string title, string subtitle, string copyright, string booksubtitle, string edition, string seriestitle, string bookauthor, string pubdate, string publisher, string isbn, string productid, int indexmask, int textype)
+        {
+            int result = Module1.SQLUpdateHeader(this.pDictionary, title, subtitle, copyright, booksubtitle, edition, seriestitle, bookauthor, pubdate, publisher, isbn, productid, indexmask, textype);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // SQLInsert
+        // </summary>
+        public unsafe int SQLInsert(string keyword, string filter, string reserved, string heading, string item, string kanji, string note, int status, int mask, ref int rowid)
+        {
+            int result = Module1.SQLInsert(this.pDictionary, keyword, filter, reserved, heading, item, kanji, note, status, mask, ref rowid);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // SQLInsertIndex
+        // </summary>
+        public unsafe int SQLInsertIndex(int entryNo, int indexKind, string str, string keyword)
+        {
+            int result = Module1.SQLInsertIndex(this.pDictionary, entryNo, indexKind, str, keyword);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // SQLRead
+        // </summary>
+        public unsafe int SQLRead(int row_id, ref string keyword, ref string filter, ref string reserved, ref string heading, ref string item, ref string kanji, ref string note, ref int status)
+        {
+            int result = Module1.SQLRead(this.pDictionary, row_id, ref keyword, ref filter, ref reserved, ref heading, ref item, ref kanji, ref note, ref status);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // SQLUpdate
+        // </summary>
+        public unsafe int SQLUpdate(int row_id, string keyword, string filter, string reserved, string heading, string item, string kanji, string note, int status, int h)
+        {
+            int result = Module1.SQLUpdate(this.pDictionary, row_id, keyword, filter, reserved, heading, item, kanji, note, status, h);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // CreateUserDictionary
+        // </summary>
+        public unsafe int CreateUserDictionary(string path, string title, string subtitle, string copyright, string booksubtitle, string edition, string seriestitle, string bookauthor, string pubdate, string publisher, string isbn, string productid, int indexmask, int contenttype)
+        {
+            int result = Module1.CreateUserDictionary(this.pDictionary, path, title, subtitle, copyright, booksubtitle, edition, seriestitle, bookauthor, pubdate, publisher, isbn, productid, indexmask, contenttype);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // fts_removeIndex
+        // </summary>
+        public unsafe int fts_removeIndex(string dir)
+        {
+            int result = Module1.fts_removeIndex(this.pDictionary, dir);
+            GC.KeepAlive(this);
+            return result;
+        }
+
+        // <summary>
+        // fts_makeIndex
+        // </summary>
+        public unsafe int fts_makeIndex(string dataFile, string str, int flatten)
+        {
+            CEBFTS* pFTS = this.pFTS;
+            if (pFTS != null)
+            {
+                int result = Module1.fts_makeIndex(pFTS, dataFile, str, flatten);
+                GC.KeepAlive(this);
+                return result;
+            }
+            GC.KeepAlive(this);
+            return -1;
+        }
+
+        // <summary>
+        // fts_finish
+        // </summary>
+        public unsafe void fts_finish()
+        {
+            CEBFTS* pFTS = this.pFTS;
+            if (pFTS != null)
+            {
+                Module1.fts_finish(pFTS);
+            }
+            GC.KeepAlive(this);
+        }
+
                 /// <summary>
                 /// Empty, so Dispose releases neither native pointer held by this class.
                 /// </summary>

@@ -1,0 +1,68 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace EBWin4.Tests
+{
+    /// <summary>
+    /// The FreePWING test books (tests/book), built once per run, and a fresh data folder for each
+    /// test: XDG_CONFIG_HOME and HOME point at a temporary folder, so ApplicationData/EBWin4 is
+    /// there and no real one is touched.
+    /// </summary>
+    public static class TestBook
+    {
+        static readonly Lazy<string> built = new Lazy<string>(Build);
+
+        public static string Root => built.Value;
+        public static string Catalog => Path.Combine(Root, "a", "testbook", "catalogs");
+        public static string Catalog2 => Path.Combine(Root, "b", "testbook", "catalogs");
+
+        static string SourceDir()
+        {
+            for (var d = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory); d != null; d = d.Parent)
+                if (File.Exists(Path.Combine(d.FullName, "tests", "book", "build.sh")))
+                    return Path.Combine(d.FullName, "tests", "book");
+            throw new InvalidOperationException("tests/book not found");
+        }
+
+        static string Build()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "ebwin4-books-" + Guid.NewGuid().ToString("N"));
+            Run(Path.Combine(SourceDir(), "build.sh"), Path.Combine(root, "a"));
+            Run(Path.Combine(SourceDir(), "build.sh"), Path.Combine(root, "b") + " 第二辞書");
+            return root;
+        }
+
+        static void Run(string script, string args)
+        {
+            var p = Process.Start(new ProcessStartInfo("/bin/sh", script + " " + args) { UseShellExecute = false });
+            p.WaitForExit();
+            if (p.ExitCode != 0) throw new InvalidOperationException("building the test book failed");
+        }
+
+        /// <summary>A new, empty home; returns the data folder (~/.config/EBWin4) the programs will use.</summary>
+        public static string NewHome()
+        {
+            string home = Path.Combine(Path.GetTempPath(), "ebwin4-home-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(home, ".config"));
+            Environment.SetEnvironmentVariable("HOME", home);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config"));
+            string data = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "/EBWin4";
+            Directory.CreateDirectory(data);
+            return data;
+        }
+
+        /// <summary>A dictionary whose group file holds the given books, saved as the window saves it.</summary>
+        public static EBLibCLR.Dictionary Group(string data, string group, params string[] catalogs)
+        {
+            var d = new EBLibCLR.Dictionary();
+            d.InitializeDictionary();
+            d.SetDictionaryPath(data);
+            d.SetDataPath(data);
+            d.SelectGroup(group, true);
+            foreach (string c in catalogs) d.AddCatalog(c);
+            d.SaveGroup(group);
+            return d;
+        }
+    }
+}

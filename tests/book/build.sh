@@ -1,0 +1,17 @@
+#!/bin/sh
+# Builds the test EPWING book with FreePWING: tests/book/build.sh OUTDIR [TITLE]
+# (the book folder OUTDIR/testbook holds CATALOGS-style "catalogs"). Sources are UTF-8 here;
+# FreePWING reads EUC-JP, so each is converted in a scratch copy.
+set -e
+src=$(cd "$(dirname "$0")" && pwd)
+out=$(mkdir -p "$1" && cd "$1" && pwd)
+work=$(mktemp -d)
+for f in Makefile catalogs.txt fullchar.txt star16.xbm fpwbook book.txt; do
+  iconv -f UTF-8 -t EUC-JP "$src/$f" > "$work/$f"
+done
+cd "$work"
+[ -n "$2" ] && sed -i "s/^Title .*/Title = \"$(echo "$2" | iconv -f UTF-8 -t EUC-JP)\"/" catalogs.txt
+fpwmake >/dev/null
+fpwmake catalogs >/dev/null
+fpwmake install INSTALLDIR="$out" >/dev/null
+rm -rf "$work"
