@@ -33,6 +33,7 @@ namespace EBLib
         int histPos;
         readonly Dictionary<string, Dictionary<string, string>> profile = new Dictionary<string, Dictionary<string, string>>();
         IntPtr outBuf;
+        public UserDictionaryFile Sql;
 
         /// <summary>The string as a zero-ended UTF-16 buffer that stays valid until the next call.</summary>
         public unsafe char* Out(string s)
@@ -56,6 +57,12 @@ namespace EBLib
         {
             string name = Path.GetFileName(path).ToLowerInvariant();
             if (name.StartsWith("catalog") && File.Exists(path)) return EBDictionary.OpenCatalog(path);
+            if (name.EndsWith(".ebd") && File.Exists(path))
+            {
+                var u = new UserDictionary(path);
+                u.Open();
+                return new List<DictBase> { u };
+            }
             return new List<DictBase>();
         }
 
@@ -231,6 +238,17 @@ namespace EBLib
                 foreach (var h in d.Search(method, new[] { key }, max - result.Count))
                     if (seen.Add(h.Page + ":" + h.Offs + ":" + h.RowId)) result.Add(h);
             return result;
+        }
+
+        /// <summary>The entry of the current user dictionary with that id, as the only result.</summary>
+        public Hit SearchByID(string id)
+        {
+            var hit = Valid(Current) ? (Dicts[Current] as UserDictionary)?.FindId(id) : null;
+            if (hit == null) return null;
+            hit.Dict = Current;
+            Hits = new List<Hit> { hit };
+            Selected = 0;
+            return hit;
         }
 
         public Hit SelectedHit => Selected >= 0 && Selected < Hits.Count ? Hits[Selected] : null;

@@ -7,6 +7,7 @@ using System;
 using System.IO;
 using System.Runtime.InteropServices;
 using EBLib;
+using EBLib.Dict;
 
 public struct CDictionary
 {
@@ -164,31 +165,87 @@ public static unsafe class Module1
     public static bool gk(CDictionary* p) => E(p).CanGoForward;
 
     // user dictionaries (SQLite)
-    public static int SQLOpen(CDictionary* p, string path) => -1;
-    public static void ga(CDictionary* p) { }
-    public static int fz(CDictionary* p) => -1;
-    public static int fy(CDictionary* p) => -1;
-    public static int fw(CDictionary* p, int rowid) => -1;
-    public static int fs(CDictionary* p, int rowid) => -1;
-    public static int fr(CDictionary* p) => -1;
+    static int Sql(CDictionary* p, Func<UserDictionaryFile, int> f)
+    {
+        try { return E(p).Sql == null ? -1 : f(E(p).Sql); }
+        catch (Microsoft.Data.Sqlite.SqliteException) { return -1; }
+    }
+    public static int SQLOpen(CDictionary* p, string path)
+    {
+        ga(p);
+        try { E(p).Sql = new UserDictionaryFile(Engine.Norm(path), false); }
+        catch (Microsoft.Data.Sqlite.SqliteException) { return -1; }
+        return 0;
+    }
+    public static void ga(CDictionary* p)
+    {
+        E(p).Sql?.Dispose();
+        E(p).Sql = null;
+    }
+    public static int fz(CDictionary* p) => Sql(p, f => { f.Begin(); return 0; });
+    public static int fy(CDictionary* p) => Sql(p, f => { f.Commit(); return 0; });
+    public static int fw(CDictionary* p, int rowid) => Sql(p, f => f.Delete(rowid) > 0 ? 0 : -1);
+    public static int fs(CDictionary* p, int rowid) => Sql(p, f => f.DeleteIndex(rowid));
+    public static int fr(CDictionary* p) => Sql(p, f => f.FindFirst());
     public static int CreateUserDictionary(CDictionary* p, string path, string title, string subtitle, string copyright,
         string booksubtitle, string edition, string seriestitle, string bookauthor, string pubdate, string publisher,
-        string isbn, string productid, int indexmask, int contenttype) => -1;
+        string isbn, string productid, int indexmask, int contenttype)
+    {
+        UserDictionaryFile.Create(Engine.Norm(path), new[] { title, subtitle, copyright, booksubtitle, edition, seriestitle,
+            bookauthor, pubdate, publisher, isbn, productid }, indexmask, contenttype);
+        return 0;
+    }
     public static int SQLGetHeader(CDictionary* p, ref string title, ref string subtitle, ref string copyright,
         ref string booksubtitle, ref string edition, ref string seriestitle, ref string bookauthor, ref string pubdate,
-        ref string publisher, ref string isbn, ref string productid, ref int indexmask, ref int textype) => -1;
+        ref string publisher, ref string isbn, ref string productid, ref int indexmask, ref int textype)
+    {
+        object[] h = E(p).Sql?.Header();
+        if (h == null) return -1;
+        title = (string)h[0]; subtitle = (string)h[1]; copyright = (string)h[2]; booksubtitle = (string)h[3];
+        edition = (string)h[4]; seriestitle = (string)h[5]; bookauthor = (string)h[6]; pubdate = (string)h[7];
+        publisher = (string)h[8]; isbn = (string)h[9]; productid = (string)h[10];
+        indexmask = (int)h[11];
+        textype = (int)h[12];
+        return 0;
+    }
     public static int SQLUpdateHeader(CDictionary* p, string title, string subtitle, string copyright,
         string booksubtitle, string edition, string seriestitle, string bookauthor, string pubdate, string publisher,
-        string isbn, string productid, int indexmask, int textype) => -1;
+        string isbn, string productid, int indexmask, int textype) =>
+        Sql(p, f =>
+        {
+            f.UpdateHeader(new[] { title, subtitle, copyright, booksubtitle, edition, seriestitle, bookauthor, pubdate,
+                publisher, isbn, productid }, indexmask, textype);
+            return 0;
+        });
     public static int SQLInsert(CDictionary* p, string keyword, string filter, string reserved, string heading,
-        string item, string kanji, string note, int status, int mask, ref int rowid) => -1;
-    public static int SQLInsertIndex(CDictionary* p, int entryNo, int kind, string s, string keyword) => -1;
+        string item, string kanji, string note, int status, int mask, ref int rowid)
+    {
+        int id = Sql(p, f => f.Insert(new object[] { keyword, filter, reserved, heading, item, kanji, note, status, mask }));
+        rowid = id;
+        return id < 0 ? -1 : 0;
+    }
+    public static int SQLInsertIndex(CDictionary* p, int entryNo, int kind, string s, string keyword) =>
+        Sql(p, f => f.InsertIndex(entryNo, kind, s, keyword) > 0 ? 0 : -1);
     public static int SQLRead(CDictionary* p, int rowid, ref string keyword, ref string filter, ref string reserved,
-        ref string heading, ref string item, ref string kanji, ref string note, ref int status) => -1;
+        ref string heading, ref string item, ref string kanji, ref string note, ref int status)
+    {
+        object[] e = E(p).Sql?.Read(rowid);
+        if (e == null) return -1;
+        keyword = (string)e[0]; filter = (string)e[1]; reserved = (string)e[2]; heading = (string)e[3];
+        item = (string)e[4]; kanji = (string)e[5]; note = (string)e[6];
+        status = (int)e[7];
+        return 0;
+    }
     public static int SQLUpdate(CDictionary* p, int rowid, string keyword, string filter, string reserved, string heading,
-        string item, string kanji, string note, int status, int h) => -1;
-    public static int SearchByID(CDictionary* p, string id, ref int rowid) => 0;
-    public static char* GetTextByRowId(CDictionary* p, int rowid) => S(p, null);
+        string item, string kanji, string note, int status, int h) =>
+        Sql(p, f => f.Update(rowid, new object[] { keyword, filter, reserved, heading, item, kanji, note, status, h }) > 0 ? 0 : -1);
+    public static int SearchByID(CDictionary* p, string id, ref int rowid)
+    {
+        var hit = E(p).SearchByID(id);
+        rowid = hit?.RowId ?? -1;
+        return hit == null ? 0 : 1;
+    }
+    public static char* GetTextByRowId(CDictionary* p, int rowid) => S(p, E(p).GetTextByAddr(E(p).Current, (uint)rowid, 0));
 
     // full-text index
     public static int fd(CEBFTS* p) => F(p).Percent;

@@ -137,6 +137,22 @@ namespace EBWin4.Tests
         }
 
         [Fact]
+        public void FindsWordsInAnImportedDslDictionary()
+        {
+            string data = TestBook.NewHome();
+            string dsl = Path.Combine(data, "words.dsl");
+            File.WriteAllText(dsl, "#NAME \"Words\"\r\n\r\nkiwi\r\n\t[b]kiwi[/b] a green fruit\r\n", Encoding.Unicode);
+            var d = TestBook.Group(data, "EBPOCKET.GRP");
+            new EBDictUtilLib.DSLHelper(d).ImportFromDSLText(dsl, Path.Combine(data, "words.dsl.ebd"), "utf-16", "Words", 1, 4);
+            d.AddCatalog(Path.Combine(data, "words.dsl.ebd"));
+            d.SaveGroup("EBPOCKET.GRP");
+            string o = Cli("kiwi");
+            Assert.Contains("[Words]", o);
+            Assert.Contains("kiwi a green fruit", o);
+            Assert.Contains("count : 1", o);
+        }
+
+        [Fact]
         public void HelpWithHOrWithoutWord()
         {
             Home(TestBook.Catalog);
