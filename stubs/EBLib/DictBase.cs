@@ -9,7 +9,7 @@ namespace EBLib.Dict
     /// <summary>Dictionary type codes, in the order of Form1.EBType / HTMLBuilder.EBType.</summary>
     public static class DictType
     {
-        public const int T_EB = 0, T_EPWING = 1, T_GAI = 2, T_DEFAULT = 3, T_PDIC = 4, T_SQL = 5, T_STAR = 6, T_MDICT = 7;
+        public const int T_EB = 0, T_EPWING = 1, T_GAI = 2, T_DEFAULT = 3, T_PDIC = 4, T_SQL = 5, T_STAR = 6, T_MDICT = 7, T_EBXAC = 8;
     }
 
     /// <summary>One search result: where its heading and its text are.</summary>
@@ -22,6 +22,8 @@ namespace EBLib.Dict
         public int HeadOffs;
         public int RowId = -1;
         public string Title;
+        /// <summary>Plain text of the entry, where a whole-text scan read it.</summary>
+        public string Text;
     }
 
     /// <summary>What the engine's settings ask of a rendering.</summary>

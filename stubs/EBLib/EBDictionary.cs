@@ -16,6 +16,7 @@ namespace EBLib.Dict
         int charCode;
         public int Disc = -1;
         public int MaxRaw = 2048;
+        bool ebxac;
 
         public EBDictionary(string catalog, int docId)
         {
@@ -70,6 +71,11 @@ namespace EBLib.Dict
             Eb.eb_disc_type(book, out Disc);
             Eb.eb_character_code(book, out charCode);
             Type = Disc == 0 ? DictType.T_EB : DictType.T_EPWING;
+            if (Disc == 0 && Eb.eb_text(book, out Eb.Position start) == Eb.EB_SUCCESS)
+            {
+                Read((uint)start.Page, start.Offset, false, true, out _, out _);
+                if (ebxac) Type = DictType.T_EBXAC;
+            }
             byte[] buf = new byte[256];
             if (Eb.eb_subbook_title2(book, DocId, buf) == Eb.EB_SUCCESS) Title = CString(buf, TextEncoding);
             buf = new byte[256];
@@ -77,7 +83,7 @@ namespace EBLib.Dict
             hookset = Marshal.AllocHGlobal(Eb.HOOKSET_SIZE);
             Eb.eb_initialize_hookset(hookset);
             hookFn = OnHook;
-            foreach (int code in new[] { 3, 4, 5, 6, 7, 8, 11, 12, 16, 17, 18, 19, 20, 21 })
+            foreach (int code in new[] { 3, 4, 5, 6, 7, 8, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 30, 31, 34, 36, 37, 38, 39, 51, 52 })
             {
                 var h = new Eb.Hook { Code = code, Function = hookFn };
                 Eb.eb_set_hook(hookset, ref h);
@@ -110,7 +116,19 @@ namespace EBLib.Dict
                 case 19: tag = "/kw"; break;
                 case 20: tag = "g:h:" + A(0); break;
                 case 21: tag = "g:z:" + A(0); break;
-                default: return 0;
+                case 13: tag = "cand"; break;
+                case 14: tag = "/cand:" + A(1) + ":" + A(2); break;
+                case 15: tag = "/cand:0:0"; break;
+                case 30: tag = "cg:bmp:" + A(2) + ":" + A(3); break;
+                case 31: tag = "cg:jpg:" + A(2) + ":" + A(3); break;
+                case 36: tag = "wav:" + A(2) + ":" + A(3) + ":" + A(4) + ":" + A(5); break;
+                case 38: tag = "mpg:" + A(2) + ":" + A(3) + ":" + A(4) + ":" + A(5); break;
+                case 34:
+                case 37:
+                case 39: tag = "/media"; break;
+                default:
+                    ebxac = true;
+                    return 0;
             }
             Eb.eb_write_text_string(b, Encoding.ASCII.GetBytes("\x01" + tag + "\x02\0"));
             return 0;
@@ -127,6 +145,7 @@ namespace EBLib.Dict
                 case 3: return Eb.eb_have_cross_search(book) == 1;
                 case 4: return Eb.eb_have_keyword_search(book) == 1;
                 case 5: return true;
+                case 10: return FullTextIndex.Exists(this);
                 case 6: return Eb.eb_have_exactword_search(book) == 1 || Eb.eb_have_word_search(book) == 1;
                 case 7: return Eb.eb_have_multi_search(book) == 1;
                 case 8: return Eb.eb_have_menu(book) == 1;
@@ -159,9 +178,15 @@ namespace EBLib.Dict
                     r = method == 3 ? Eb.eb_search_cross(book, ptrs) : Eb.eb_search_keyword(book, ptrs);
                     foreach (var p in ptrs) if (p != IntPtr.Zero) Marshal.FreeHGlobal(p);
                     break;
+                case 5: return FullTextIndex.Search(this, words[0], max);
                 default: return hits;
             }
-            if (r != Eb.EB_SUCCESS) return hits;
+            return r == Eb.EB_SUCCESS ? Hits(max) : hits;
+        }
+
+        List<Hit> Hits(int max)
+        {
+            var hits = new List<Hit>();
             var seen = new HashSet<long>();
             var buf = new Eb.Hit[50];
             while (hits.Count < max && Eb.eb_hit_list(book, buf.Length, buf, out int n) == Eb.EB_SUCCESS && n > 0)
@@ -252,6 +277,197 @@ namespace EBLib.Dict
             ctx.Continuous = save;
             return res?.Html;
         }
+
+        /// <summary>Reads binary data (graphic, sound) set up by libeb into a file.</summary>
+        internal bool WriteBinary(string file)
+        {
+            var ms = new MemoryStream();
+            var buf = new byte[65536];
+            while (Eb.eb_read_binary(book, (UIntPtr)buf.Length, buf, out IntPtr len) == Eb.EB_SUCCESS && (long)len > 0)
+                ms.Write(buf, 0, (int)len);
+            if (ms.Length == 0) return false;
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllBytes(file, ms.ToArray());
+            return true;
+        }
+
+        /// <summary>A colour graphic or sound of the book as a file under the data folder, or null.</summary>
+        public string Media(string dataPath, string[] f)
+        {
+            string kind = f[0] == "cg" ? f[1] : f[0];
+            uint[] a = Array.ConvertAll(f[0] == "cg" ? new[] { f[2], f[3] } : new[] { f[1], f[2], f[3], f[4] }, uint.Parse);
+            if (kind == "mpg")
+            {
+                byte[] p = new byte[1024];
+                return Eb.eb_compose_movie_path_name(Book, a, p) == Eb.EB_SUCCESS ? CString(p, Encoding.UTF8) : null;
+            }
+            string file = Path.Combine(dataPath, "files", DirName + "_" + string.Join("_", a) + "." + kind);
+            if (File.Exists(file)) return file;
+            var start = new Eb.Position { Page = (int)a[0], Offset = (int)a[1] };
+            int r;
+            if (kind == "wav")
+            {
+                var end = new Eb.Position { Page = (int)a[2], Offset = (int)a[3] };
+                r = Eb.eb_set_binary_wave(Book, ref start, ref end);
+            }
+            else r = Eb.eb_set_binary_color_graphic(Book, ref start);
+            return r == Eb.EB_SUCCESS && WriteBinary(file) ? file : null;
+        }
+
+        /// <summary>The entry at an address in the engine's raw tagged form.</summary>
+        public string Raw(uint page, int offs)
+        {
+            byte[] b = Read(page, offs, false, false, out _, out _);
+            return b == null ? null : TextRenderer.ToRaw(this, b);
+        }
+
+        /// <summary>The items (links) of the menu page.</summary>
+        public List<Hit> MenuEntries(RenderContext ctx)
+        {
+            if (Book == IntPtr.Zero || Eb.eb_have_menu(book) != 1 || Eb.eb_menu(book, out Eb.Position pos) != Eb.EB_SUCCESS)
+                return new List<Hit>();
+            byte[] b = Read((uint)pos.Page, pos.Offset, false, false, out _, out _);
+            return TextRenderer.Links(this, b, ctx);
+        }
+
+        // ---- multi search ----
+
+        int[] Multis()
+        {
+            int[] list = new int[10];
+            if (Book == IntPtr.Zero || Eb.eb_have_multi_search(book) != 1 || Eb.eb_multi_search_list(book, list, out int n) != Eb.EB_SUCCESS)
+                return new int[0];
+            Array.Resize(ref list, n);
+            return list;
+        }
+
+        public int MultiCount => Multis().Length;
+
+        public string MultiTitle(int grp)
+        {
+            int[] m = Multis();
+            byte[] t = new byte[64];
+            return grp >= 0 && grp < m.Length && Eb.eb_multi_title(book, m[grp], t) == Eb.EB_SUCCESS ? CString(t, TextEncoding) : null;
+        }
+
+        public int MultiItemCount(int grp)
+        {
+            int[] m = Multis();
+            return grp >= 0 && grp < m.Length && Eb.eb_multi_entry_count(book, m[grp], out int n) == Eb.EB_SUCCESS ? n : 0;
+        }
+
+        public string MultiItemTitle(int grp, int item)
+        {
+            int[] m = Multis();
+            byte[] t = new byte[64];
+            return grp >= 0 && grp < m.Length && Eb.eb_multi_entry_label(book, m[grp], item, t) == Eb.EB_SUCCESS ? CString(t, TextEncoding) : null;
+        }
+
+        /// <summary>An entry's candidate list in the raw form, or null when it has none.</summary>
+        public string MultiCandidate(int grp, int item)
+        {
+            int[] m = Multis();
+            if (grp < 0 || grp >= m.Length || Eb.eb_multi_entry_have_candidates(book, m[grp], item) != 1
+                || Eb.eb_multi_entry_candidates(book, m[grp], item, out Eb.Position pos) != Eb.EB_SUCCESS)
+                return null;
+            return Raw((uint)pos.Page, pos.Offset);
+        }
+
+        public List<Hit> MultiSearch(int grp, string[] words, int max)
+        {
+            int[] m = Multis();
+            var hits = new List<Hit>();
+            if (grp < 0 || grp >= m.Length) return hits;
+            var ptrs = new IntPtr[MultiItemCount(grp) + 1];
+            for (int i = 0; i < ptrs.Length - 1; i++)
+            {
+                byte[] k = Key(i < words.Length ? words[i] ?? "" : "");
+                ptrs[i] = Marshal.AllocHGlobal(k.Length);
+                Marshal.Copy(k, 0, ptrs[i], k.Length);
+            }
+            int r = Eb.eb_search_multi(book, m[grp], ptrs);
+            foreach (var p in ptrs) if (p != IntPtr.Zero) Marshal.FreeHGlobal(p);
+            return r == Eb.EB_SUCCESS ? Hits(max) : hits;
+        }
+
+        // ---- the whole text: full-text search, index, dumps ----
+
+        /// <summary>Every entry of the book in order: its address, heading and plain text.</summary>
+        public IEnumerable<Hit> Entries(Func<uint, bool> go)
+        {
+            if (Book == IntPtr.Zero || Eb.eb_text(book, out Eb.Position pos) != Eb.EB_SUCCESS) yield break;
+            while (go((uint)pos.Page))
+            {
+                byte[] b = Read((uint)pos.Page, pos.Offset, false, false, out Eb.Position end, out bool eof);
+                if (b == null) yield break;
+                string title;
+                string text = TextRenderer.Plain(this, b, out title);
+                yield return new Hit { Page = (uint)pos.Page, Offs = pos.Offset, Title = title, Text = text };
+                if (eof || (end.Page == pos.Page && end.Offset == pos.Offset)) yield break;
+                pos = end;
+            }
+        }
+
+        /// <summary>The number of 2048-byte pages of the subbook's text file.</summary>
+        public long TextPages()
+        {
+            string data = Path.Combine(BookPath, DirName, "data");
+            foreach (string d in new[] { data, Path.Combine(BookPath, DirName.ToUpper(), "DATA") })
+                if (Directory.Exists(d))
+                {
+                    long max = 0;
+                    foreach (string f in Directory.GetFiles(d)) max = Math.Max(max, new FileInfo(f).Length);
+                    return Math.Max(1, max / 2048);
+                }
+            return 1;
+        }
+
+        public string HexDump(int block)
+        {
+            if (Book == IntPtr.Zero || block < 1) return "";
+            var pos = new Eb.Position { Page = block, Offset = 0 };
+            byte[] buf = new byte[2048];
+            if (Eb.eb_seek_text(book, ref pos) != Eb.EB_SUCCESS
+                || Eb.eb_read_rawtext(book, (UIntPtr)buf.Length, buf, out IntPtr len) != Eb.EB_SUCCESS || (long)len == 0)
+                return "";
+            var sb = new StringBuilder();
+            for (int i = 0; i < (int)len; i += 16)
+            {
+                sb.AppendFormat("{0:X8}:{1:X4} ", block, i);
+                var text = new StringBuilder();
+                for (int k = i; k < i + 16; k++)
+                {
+                    if (k < (int)len)
+                    {
+                        sb.AppendFormat(" {0:X2}", buf[k]);
+                        text.Append(buf[k] >= 0x20 && buf[k] < 0x7F ? (char)buf[k] : '.');
+                    }
+                    else sb.Append("   ");
+                }
+                sb.Append("  ").Append(text).Append("\r\n");
+            }
+            return sb.ToString();
+        }
+
+        public string Info()
+        {
+            if (Book == IntPtr.Zero) return "path: " + BookPath + "\r\n(can't open the book)\r\n";
+            var methods = new List<string>();
+            string[] names = { "word", "endword", "exactword", "cross", "keyword", "", "", "multi", "menu", "image menu" };
+            for (int m = 0; m < names.Length; m++) if (names[m].Length > 0 && Have(m)) methods.Add(names[m]);
+            if (Eb.eb_have_copyright(book) == 1) methods.Add("copyright");
+            int[] fonts = new int[4];
+            var sizes = new List<string>();
+            if (Eb.eb_font_list(book, fonts, out int n) == Eb.EB_SUCCESS)
+                for (int i = 0; i < n; i++) sizes.Add(new[] { "16", "24", "30", "48" }[fonts[i]]);
+            return "disc type: " + (Disc == 0 ? "EB" : "EPWING") + (Type == DictType.T_EBXAC ? " (EBXA-C)" : "") + "\r\n" +
+                "character code: " + (charCode == 1 ? "ISO 8859-1" : charCode == 3 ? "JIS X 0208 + GB 2312" : "JIS X 0208") + "\r\n" +
+                "title: " + Title + "\r\n" + "directory: " + DirName + "\r\n" + "subbook: " + DocId + "\r\n" +
+                "path: " + BookPath + "\r\n" + "search methods: " + string.Join(" ", methods) + "\r\n" +
+                "font sizes: " + string.Join(" ", sizes) + "\r\n";
+        }
+
+        public bool IsEBG => Book != IntPtr.Zero && charCode == 3;
 
         public override void Dispose()
         {

@@ -62,6 +62,17 @@ namespace EBLib.Dict
         [DllImport(L)] public static extern int eb_narrow_font_character_bitmap(IntPtr book, int code, [Out] byte[] bitmap);
         [DllImport(L)] public static extern int eb_wide_font_character_bitmap(IntPtr book, int code, [Out] byte[] bitmap);
         [DllImport(L)] public static extern IntPtr eb_error_message(int code);
+        [DllImport(L)] public static extern int eb_set_binary_color_graphic(IntPtr book, ref Position pos);
+        [DllImport(L)] public static extern int eb_set_binary_wave(IntPtr book, ref Position start, ref Position end);
+        [DllImport(L)] public static extern int eb_compose_movie_path_name(IntPtr book, uint[] argv, [Out] byte[] path);
+        [DllImport(L)] public static extern int eb_read_binary(IntPtr book, UIntPtr max, [Out] byte[] buf, out IntPtr len);
+        [DllImport(L)] public static extern int eb_multi_search_list(IntPtr book, [Out] int[] list, out int count);
+        [DllImport(L)] public static extern int eb_multi_title(IntPtr book, int multi, [Out] byte[] title);
+        [DllImport(L)] public static extern int eb_multi_entry_count(IntPtr book, int multi, out int count);
+        [DllImport(L)] public static extern int eb_multi_entry_label(IntPtr book, int multi, int entry, [Out] byte[] label);
+        [DllImport(L)] public static extern int eb_multi_entry_have_candidates(IntPtr book, int multi, int entry);
+        [DllImport(L)] public static extern int eb_multi_entry_candidates(IntPtr book, int multi, int entry, out Position pos);
+        [DllImport(L)] public static extern int eb_search_multi(IntPtr book, int multi, IntPtr[] words);
 
         static bool initialized;
         public static void Init()

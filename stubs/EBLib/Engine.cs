@@ -48,6 +48,8 @@ namespace EBLib
 
         public bool Valid(int d) => d >= 0 && d < Dicts.Count;
 
+        public EBDictionary EB(int d) => Valid(d) ? Dicts[d] as EBDictionary : null;
+
         // ---- groups ----
 
         string GroupPath(string name) => Path.Combine(Norm(DictionaryPath), Norm(name));
@@ -63,6 +65,7 @@ namespace EBLib
                 u.Open();
                 return new List<DictBase> { u };
             }
+            if (PlainDictionary.Handles(path) && File.Exists(path)) return new List<DictBase> { new PlainDictionary(path) };
             return new List<DictBase>();
         }
 
@@ -311,6 +314,33 @@ namespace EBLib
             if (textDict < 0 || pageStarts.Count == 0) return null;
             long p = pageStarts.Pop();
             return RenderText(textDict, (uint)(p >> 16), (int)(p & 0xFFFF), true);
+        }
+
+        /// <summary>The menu's items become the result list.</summary>
+        public int ParseMenu(int d)
+        {
+            return SetHits(d, EB(d)?.MenuEntries(Ctx(d)));
+        }
+
+        public int ComplexSearch(int d, int grp, string[] words)
+        {
+            lastWord = "";
+            return SetHits(d, EB(d)?.MultiSearch(grp, words, MaxHit));
+        }
+
+        int SetHits(int d, List<Hit> hits)
+        {
+            Hits = hits ?? new List<Hit>();
+            foreach (var h in Hits) h.Dict = d;
+            Selected = -1;
+            return Hits.Count;
+        }
+
+        public string DumpInfo(int d)
+        {
+            if (!Valid(d)) return "";
+            if (EB(d) != null) return EB(d).Info();
+            return "title: " + Dicts[d].Title + "\r\n" + "type: " + Dicts[d].Type + "\r\n" + "path: " + Dicts[d].Catalog + "\r\n";
         }
 
         public string RenderAt(int d, int which) => Valid(d) ? Dicts[d].RenderAt(which, Ctx(d)) : null;

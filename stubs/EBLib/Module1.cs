@@ -85,8 +85,8 @@ public static unsafe class Module1
     public static int io(CDictionary* p, int dictno) => E(p).ProfileValue(dictno, "VERTICAL") == "1" ? 1 : 0;
     public static int hu(CDictionary* p, int dictno) => E(p).Valid(dictno) ? E(p).Dicts[dictno].Type : -1;
     public static int hu(CDictionary* p) => hu(p, E(p).Current);
-    public static bool ht(CDictionary* p, int dictno) => false;
-    public static bool hs(CDictionary* p, int dictno) => false;
+    public static bool ht(CDictionary* p, int dictno) => (E(p).EB(dictno)?.IsEBG).GetValueOrDefault();
+    public static bool hs(CDictionary* p, int dictno) => E(p).Valid(dictno) && E(p).Dicts[dictno].Type == EBLib.Dict.DictType.T_EBXAC;
     public static int gs(CDictionary* p, int dictno, int searchType) =>
         E(p).Valid(dictno) && E(p).Dicts[dictno].Have(searchType) ? 1 : 0;
     public static int jj(CDictionary* p) => 1 << 20;
@@ -132,18 +132,19 @@ public static unsafe class Module1
     public static char* hp(CDictionary* p, int dictno) => S(p, E(p).RenderAt(dictno, 0));
     public static char* hr(CDictionary* p, int dictno) => S(p, E(p).RenderAt(dictno, 1));
     public static char* hq(CDictionary* p, int dictno) => S(p, E(p).RenderAt(dictno, 2));
-    public static int ho(CDictionary* p, int dictno) => 0;
-    public static char* GetRawTextByAddr(CDictionary* p, int dictno, int page, int offs) => S(p, null);
-    public static char* DumpInfo(CDictionary* p, int dictno) => S(p, "");
-    public static char* HexDump(CDictionary* p, int dictno, int block) => S(p, "");
+    public static int ho(CDictionary* p, int dictno) => E(p).ParseMenu(dictno);
+    public static char* GetRawTextByAddr(CDictionary* p, int dictno, int page, int offs) => S(p, E(p).EB(dictno)?.Raw((uint)page, offs));
+    public static char* DumpInfo(CDictionary* p, int dictno) => S(p, E(p).DumpInfo(dictno));
+    public static char* HexDump(CDictionary* p, int dictno, int block) => S(p, E(p).EB(dictno)?.HexDump(block) ?? "");
 
     // multi search
-    public static int gy(CDictionary* p, int dictno) => 0;
-    public static char* gx(CDictionary* p, int dictno, int grp) => S(p, null);
-    public static int gw(CDictionary* p, int dictno, int grp) => 0;
-    public static char* gv(CDictionary* p, int dictno, int grp, int item) => S(p, null);
-    public static char* gu(CDictionary* p, int dictno, int grp, int item) => S(p, null);
-    public static int ComplexSearch(CDictionary* p, int dictno, int grp, string a1, string a2, string a3, string a4, string a5) => 0;
+    public static int gy(CDictionary* p, int dictno) => E(p).EB(dictno)?.MultiCount ?? 0;
+    public static char* gx(CDictionary* p, int dictno, int grp) => S(p, E(p).EB(dictno)?.MultiTitle(grp));
+    public static int gw(CDictionary* p, int dictno, int grp) => E(p).EB(dictno)?.MultiItemCount(grp) ?? 0;
+    public static char* gv(CDictionary* p, int dictno, int grp, int item) => S(p, E(p).EB(dictno)?.MultiItemTitle(grp, item));
+    public static char* gu(CDictionary* p, int dictno, int grp, int item) => S(p, E(p).EB(dictno)?.MultiCandidate(grp, item));
+    public static int ComplexSearch(CDictionary* p, int dictno, int grp, string a1, string a2, string a3, string a4, string a5) =>
+        E(p).ComplexSearch(dictno, grp, new[] { a1, a2, a3, a4, a5 });
 
     // history
     public static void gq(CDictionary* p) => E(p).InitHistory();
@@ -250,7 +251,11 @@ public static unsafe class Module1
     // full-text index
     public static int fd(CEBFTS* p) => F(p).Percent;
     public static void fc(CEBFTS* p) => F(p).Aborted = true;
-    public static int fts_makeIndex(CEBFTS* p, string dataFile, string s, int flatten) => -1;
-    public static void fts_finish(CEBFTS* p) { }
-    public static int fts_removeIndex(CDictionary* p, string dir) => 0;
+    public static int fts_makeIndex(CEBFTS* p, string dataFile, string s, int flatten) => F(p).Make(Engine.Norm(dataFile), flatten);
+    public static void fts_finish(CEBFTS* p) => F(p).Finish();
+    public static int fts_removeIndex(CDictionary* p, string dir)
+    {
+        FullTextIndex.Remove(Engine.Norm(dir));
+        return 0;
+    }
 }

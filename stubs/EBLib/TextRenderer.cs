@@ -19,6 +19,8 @@ namespace EBLib
             string s = d.TextEncoding.GetString(raw);
             var sb = new StringBuilder();
             var refs = new Stack<int>();
+            var media = new Stack<int>();
+            var mediaFiles = new Stack<string>();
             bool indentOpen = false, skipBr = false;
             int i = 0;
             while (i < s.Length)
@@ -71,6 +73,24 @@ namespace EBLib
                     case "g":
                         sb.Append(Gaiji.GaijiCache.Html(d, f[1] == "z", int.Parse(f[2]), ctx));
                         break;
+                    case "cg":
+                    case "wav":
+                    case "mpg":
+                        media.Push(sb.Length);
+                        mediaFiles.Push(d.Media(ctx.DataPath, f));
+                        break;
+                    case "/media":
+                        if (media.Count == 0) break;
+                        int at = media.Pop();
+                        string file = mediaFiles.Pop();
+                        if (file == null) break;
+                        string kind = file.EndsWith(".wav") ? "mediaPlayer" : file.EndsWith(".bmp") || file.EndsWith(".jpg") ? "image" : "moviePlayer";
+                        sb.Insert(at, "<a href=\"javascript:void(0)\" onclick=\"window.external.notify('" + kind + ",file://" + Escape(file) + "')\">");
+                        sb.Append("</a>");
+                        break;
+                    case "cand":
+                    case "/cand":
+                        break;
                     default:
                         sb.Append("<" + tag + ">");
                         break;
@@ -78,6 +98,93 @@ namespace EBLib
             }
             if (indentOpen) sb.Append("</div>");
             return sb.ToString();
+        }
+
+        /// <summary>Splits decoded text into text runs (even indexes) and markers (odd indexes).</summary>
+        static List<string> Split(EBDictionary d, byte[] raw)
+        {
+            var parts = new List<string>();
+            string s = d.TextEncoding.GetString(raw);
+            int i = 0;
+            while (true)
+            {
+                int a = s.IndexOf('\x01', i);
+                int b = a < 0 ? -1 : s.IndexOf('\x02', a);
+                if (b < 0)
+                {
+                    parts.Add(s.Substring(i));
+                    return parts;
+                }
+                parts.Add(s.Substring(i, a - i));
+                parts.Add(s.Substring(a + 1, b - a - 1));
+                i = b + 1;
+            }
+        }
+
+        /// <summary>The engine's raw tagged form (Tag Info, candidate lists): upper-case tags, a
+        /// candidate as "&lt;MENU&gt;label&lt;/MENU[PPPPPPPP:OOOO]&gt;" on its own line.</summary>
+        public static string ToRaw(EBDictionary d, byte[] raw)
+        {
+            var sb = new StringBuilder();
+            var parts = Split(d, raw);
+            for (int i = 0; i < parts.Count; i++)
+            {
+                if (i % 2 == 0) { sb.Append(parts[i]); continue; }
+                string[] f = parts[i].Split(':');
+                switch (f[0])
+                {
+                    case "br": sb.Append("<BR>\n"); break;
+                    case "i": sb.Append("<INDENT=" + f[1] + ">"); break;
+                    case "kw": sb.Append("<KEYWORD>"); break;
+                    case "/kw": sb.Append("</KEYWORD>"); break;
+                    case "cand": sb.Append("<MENU>"); break;
+                    case "/cand": sb.AppendFormat("</MENU[{0:X8}:{1:X4}]>\n", uint.Parse(f[1]), uint.Parse(f[2])); break;
+                    case "/ref": sb.AppendFormat("</REF[{0:X8}:{1:X4}]>", uint.Parse(f[1]), uint.Parse(f[2])); break;
+                    case "g": sb.Append("<GAIJI=" + f[1] + int.Parse(f[2]).ToString("x4") + ">"); break;
+                    default: sb.Append("<" + string.Join("=", f).ToUpperInvariant() + ">"); break;
+                }
+            }
+            return sb.ToString();
+        }
+
+        /// <summary>The references of a text (a menu page's items): their text and target.</summary>
+        public static List<Hit> Links(EBDictionary d, byte[] raw, RenderContext ctx)
+        {
+            var hits = new List<Hit>();
+            var parts = Split(d, raw);
+            int start = -1;
+            var label = new StringBuilder();
+            for (int i = 0; i < parts.Count; i++)
+            {
+                if (i % 2 == 0) { if (start >= 0) label.Append(parts[i]); continue; }
+                string[] f = parts[i].Split(':');
+                if (f[0] == "ref") { start = i; label.Clear(); }
+                else if (f[0] == "/ref" && start >= 0)
+                {
+                    hits.Add(new Hit { Page = uint.Parse(f[1]), Offs = int.Parse(f[2]), Title = Escape(label.ToString().Trim()) });
+                    start = -1;
+                }
+            }
+            return hits;
+        }
+
+        /// <summary>The text without markup, line breaks kept; the heading is the keyword (or first line).</summary>
+        public static string Plain(EBDictionary d, byte[] raw, out string title)
+        {
+            var sb = new StringBuilder();
+            var parts = Split(d, raw);
+            string kw = null;
+            int kwStart = -1;
+            for (int i = 0; i < parts.Count; i++)
+            {
+                if (i % 2 == 0) { sb.Append(parts[i]); continue; }
+                if (parts[i] == "br") sb.Append('\n');
+                else if (parts[i] == "kw" && kw == null) kwStart = sb.Length;
+                else if (parts[i] == "/kw" && kw == null && kwStart >= 0) kw = sb.ToString(kwStart, sb.Length - kwStart);
+            }
+            string text = sb.ToString();
+            title = Escape((kw ?? text.Split('\n')[0]).Trim());
+            return text;
         }
 
         public static string Escape(string text) =>

@@ -53,7 +53,7 @@ namespace EBWin4.Tests
             Assert.True(d.HaveSearchMethod(0, 1));
             Assert.True(d.HaveSearchMethod(0, 2));
             Assert.False(d.HaveSearchMethod(0, 3));
-            Assert.False(d.HaveSearchMethod(0, 4));
+            Assert.True(d.HaveSearchMethod(0, 4));
             Assert.False(d.HaveSearchMethod(0, 7));
             Assert.False(d.HaveSearchMethod(5, 0));
             d.SelectSearchMethod(1);

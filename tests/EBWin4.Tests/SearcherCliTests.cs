@@ -14,7 +14,7 @@ namespace EBWin4.Tests
         /// <summary>Runs `MONO_IOMAP=all mono ebwinc.exe args` in the test's home; returns what it printed.</summary>
         static string Cli(params string[] args)
         {
-            var psi = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ebwinc.exe") + "\" " + string.Join(" ", args))
+            var psi = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ebwinc.exe") + "\" \"" + string.Join("\" \"", args) + "\"")
             {
                 UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true,
                 StandardOutputEncoding = new UTF8Encoding(false)
@@ -58,6 +58,10 @@ namespace EBWin4.Tests
             Assert.Contains("count : 3", Cli("/M=a", "/T", "app"));
             Assert.Contains("count : 1", Cli("/M=a", "/T", "apple"));
             Assert.DoesNotContain("count", Cli("/M=c", "apple"));
+            Assert.Contains("count : 1", Cli("/M=k", "/T", "red fruit"));
+            string full = Cli("/M=f", "/T", "yellow");
+            Assert.Contains("banana", full);
+            Assert.Contains("count : 1", full);
         }
 
         [Fact]

@@ -6,9 +6,10 @@ set -e
 src=$(cd "$(dirname "$0")" && pwd)
 out=$(mkdir -p "$1" && cd "$1" && pwd)
 work=$(mktemp -d)
-for f in Makefile catalogs.txt fullchar.txt star16.xbm fpwbook book.txt; do
+for f in Makefile catalogs.txt fullchar.txt star16.xbm cgraph.txt sound.txt fpwbook book.txt; do
   iconv -f UTF-8 -t EUC-JP "$src/$f" > "$work/$f"
 done
+python3 "$src/media.py" "$work"
 cd "$work"
 [ -n "$2" ] && sed -i "s/^Title .*/Title = \"$(echo "$2" | iconv -f UTF-8 -t EUC-JP)\"/" catalogs.txt
 fpwmake >/dev/null
