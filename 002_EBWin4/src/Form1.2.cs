@@ -6,7 +6,6 @@ using EBWin4.Properties;
 using EBLibCLR;
 using AxWMPLib;
 using ICSharpCode.SharpZipLib.Zip;
-using Microsoft.Web.WebView2.Core;
 using System.Runtime.InteropServices.Expando;
 using System.Text.RegularExpressions;
 using System.Runtime.InteropServices;
@@ -301,7 +300,7 @@ namespace EBWin4
             int expTimes = Math.Max((int)m_fontSize / 12, 1);
             mDictionary.SetFontSize((int) dpiScale * 16 * expTimes);
 
-            m_lastJump.page = (int)item.page;
+            m_lastJump.page = item.page;
             m_lastJump.offs = (short)item.offs;
 
             string text = mDictionary.GetTextByAddr(dictNo, item.page, item.offs);
@@ -361,7 +360,7 @@ namespace EBWin4
             int expTimes = Math.Max((int)m_fontSize / 12, 1);
             mDictionary.SetFontSize((int)dpiScale * 16 * expTimes);
 
-            m_lastJump.page = (int)item.page;
+            m_lastJump.page = item.page;
             m_lastJump.offs = (short)item.offs;
 
             string text = mDictionary.GetTextByAddr(dictNo, item.page, item.offs);

@@ -14,13 +14,11 @@ using EBLib;
 using EBLib.Gaiji;
 using EBLib.Dict;
 using EBLib.EBInfo;
-using Microsoft.Web.WebView2.Core;
 
 namespace EBWin4
 {
     using EBWin4.Properties;
 
-    [ComVisible(true)]
     public partial class Form1 : Form
     {
         void setSearchMethod()

@@ -10,7 +10,6 @@ using System.Windows.Forms;
 using System.Windows.Threading;
 using EBDictUtilLib;
 using EBLibCLR;
-using Microsoft.Web.WebView2.Core;
 using WeifenLuo.WinFormsUI.Docking;
 
 namespace EBWin4

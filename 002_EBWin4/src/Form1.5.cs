@@ -3,13 +3,11 @@ using System.Runtime.InteropServices;
 using EBLibCLR;
 using WeifenLuo.WinFormsUI.Docking;
 using EBWin4.Properties;
-using Microsoft.Web.WebView2.WinForms;
 using System.Text.Json;
 using System.Net.NetworkInformation;
 using System.Media;
 namespace EBWin4
 {
-      [ComVisibleAttribute(true)]
     public partial class Form1 : Form
     {
         /// <summary>
@@ -26,6 +24,8 @@ namespace EBWin4
             T_SQL,
             T_STAR,
             T_MDICT,
+            T_EBXAC,
+            None,
         };
         private delegate void ShowResultDelegate();
     }

@@ -97,13 +97,6 @@ namespace EBWin4
         private ArrayList m_seachMethodNameList;
         private Font listFont;
         private HTMLBuilder htmlBuilder;
-        private enum EBType
-        {
-            None,
-            Text,
-            WebPane,
-            WordBook
-        }
         private EBType last_ebtype = EBType.None;
         private Bookmark m_recent = null;
         private Bookmark m_bookmark = null;

@@ -14,6 +14,7 @@ namespace EBLib.Dict
         IntPtr book, hookset;
         Eb.HookFn hookFn;
         int charCode;
+        public int CharCode => charCode;
         public int Disc = -1;
         public int MaxRaw = 2048;
         bool ebxac;
@@ -420,51 +421,6 @@ namespace EBLib.Dict
                     return Math.Max(1, max / 2048);
                 }
             return 1;
-        }
-
-        public string HexDump(int block)
-        {
-            if (Book == IntPtr.Zero || block < 1) return "";
-            var pos = new Eb.Position { Page = block, Offset = 0 };
-            byte[] buf = new byte[2048];
-            if (Eb.eb_seek_text(book, ref pos) != Eb.EB_SUCCESS
-                || Eb.eb_read_rawtext(book, (UIntPtr)buf.Length, buf, out IntPtr len) != Eb.EB_SUCCESS || (long)len == 0)
-                return "";
-            var sb = new StringBuilder();
-            for (int i = 0; i < (int)len; i += 16)
-            {
-                sb.AppendFormat("{0:X8}:{1:X4} ", block, i);
-                var text = new StringBuilder();
-                for (int k = i; k < i + 16; k++)
-                {
-                    if (k < (int)len)
-                    {
-                        sb.AppendFormat(" {0:X2}", buf[k]);
-                        text.Append(buf[k] >= 0x20 && buf[k] < 0x7F ? (char)buf[k] : '.');
-                    }
-                    else sb.Append("   ");
-                }
-                sb.Append("  ").Append(text).Append("\r\n");
-            }
-            return sb.ToString();
-        }
-
-        public string Info()
-        {
-            if (Book == IntPtr.Zero) return "path: " + BookPath + "\r\n(can't open the book)\r\n";
-            var methods = new List<string>();
-            string[] names = { "word", "endword", "exactword", "cross", "keyword", "", "", "multi", "menu", "image menu" };
-            for (int m = 0; m < names.Length; m++) if (names[m].Length > 0 && Have(m)) methods.Add(names[m]);
-            if (Eb.eb_have_copyright(book) == 1) methods.Add("copyright");
-            int[] fonts = new int[4];
-            var sizes = new List<string>();
-            if (Eb.eb_font_list(book, fonts, out int n) == Eb.EB_SUCCESS)
-                for (int i = 0; i < n; i++) sizes.Add(new[] { "16", "24", "30", "48" }[fonts[i]]);
-            return "disc type: " + (Disc == 0 ? "EB" : "EPWING") + (Type == DictType.T_EBXAC ? " (EBXA-C)" : "") + "\r\n" +
-                "character code: " + (charCode == 1 ? "ISO 8859-1" : charCode == 3 ? "JIS X 0208 + GB 2312" : "JIS X 0208") + "\r\n" +
-                "title: " + Title + "\r\n" + "directory: " + DirName + "\r\n" + "subbook: " + DocId + "\r\n" +
-                "path: " + BookPath + "\r\n" + "search methods: " + string.Join(" ", methods) + "\r\n" +
-                "font sizes: " + string.Join(" ", sizes) + "\r\n";
         }
 
         public bool IsEBG => Book != IntPtr.Zero && charCode == 3;

@@ -196,9 +196,9 @@ namespace EBLib
         public List<string> KeysOf(string word)
         {
             var keys = new List<string> { word };
-            if (Unaccented == 1) keys.Add(Keys.Unaccented(word));
-            if (Romakana == 1 && Keys.IsRomaji(word)) keys.Add(Keys.ToKana(word));
-            if (Inflect == 1) keys.AddRange(Keys.BaseForms(word));
+            if (Unaccented == 1) keys.Add(SearchKeys.Unaccented(word));
+            if (Romakana == 1 && SearchKeys.IsRomaji(word)) keys.Add(SearchKeys.ToKana(word));
+            if (Inflect == 1) keys.AddRange(SearchKeys.BaseForms(word));
             return keys.Where(k => !string.IsNullOrEmpty(k)).Distinct().ToList();
         }
 
@@ -339,7 +339,7 @@ namespace EBLib
         public string DumpInfo(int d)
         {
             if (!Valid(d)) return "";
-            if (EB(d) != null) return EB(d).Info();
+            if (EB(d) != null) return EBLib.EBInfo.BookInfo.Dump(EB(d));
             return "title: " + Dicts[d].Title + "\r\n" + "type: " + Dicts[d].Type + "\r\n" + "path: " + Dicts[d].Catalog + "\r\n";
         }
 

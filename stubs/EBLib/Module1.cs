@@ -135,7 +135,7 @@ public static unsafe class Module1
     public static int ho(CDictionary* p, int dictno) => E(p).ParseMenu(dictno);
     public static char* GetRawTextByAddr(CDictionary* p, int dictno, int page, int offs) => S(p, E(p).EB(dictno)?.Raw((uint)page, offs));
     public static char* DumpInfo(CDictionary* p, int dictno) => S(p, E(p).DumpInfo(dictno));
-    public static char* HexDump(CDictionary* p, int dictno, int block) => S(p, E(p).EB(dictno)?.HexDump(block) ?? "");
+    public static char* HexDump(CDictionary* p, int dictno, int block) => S(p, E(p).EB(dictno) == null ? "" : EBLib.EBInfo.BookInfo.HexDump(E(p).EB(dictno), block));
 
     // multi search
     public static int gy(CDictionary* p, int dictno) => E(p).EB(dictno)?.MultiCount ?? 0;

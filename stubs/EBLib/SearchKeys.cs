@@ -9,7 +9,7 @@ using System.Text;
 
 namespace EBLib
 {
-    public static class Keys
+    public static class SearchKeys
     {
         const string Table =
             "a あ i い u う e え o お ka か ki き ku く ke け ko こ sa さ si し shi し su す se せ so そ " +
