@@ -13,6 +13,8 @@ namespace EBWin4
 {
     public partial class Form1 : Form
     {
+        private string m_pendingSearch;
+
         //
         // 画面部品・レイアウト
         //
@@ -237,6 +239,8 @@ namespace EBWin4
             stopSound();
             if (g_searchWorker.IsBusy)
             {
+                // The running search is stopped; this one starts when it has ended.
+                m_pendingSearch = key;
                 mDictionary.Stop();
                 return;
             }
@@ -262,6 +266,19 @@ namespace EBWin4
         private void searchDone()
         {
             g_echoTimer.Stop();
+            if (m_pendingSearch != null)
+            {
+                string key = m_pendingSearch;
+                m_pendingSearch = null;
+                g_searchWorker.RunWorkerCompleted += RunPending;
+                void RunPending(object s, RunWorkerCompletedEventArgs e)
+                {
+                    g_searchWorker.RunWorkerCompleted -= RunPending;
+                    statusMessage.Text = "Searching : " + key;
+                    g_searchWorker.RunWorkerAsync(key);
+                }
+                return;
+            }
             showSearchResult();
             if (m_ListPane.Count() > 0)
             {

@@ -47,6 +47,7 @@ namespace EBWin4.Tests
             Directory.CreateDirectory(Path.Combine(home, ".config"));
             Environment.SetEnvironmentVariable("HOME", home);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config"));
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Path.Combine(home, "data"));
             string data = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "/EBWin4";
             Directory.CreateDirectory(data);
             return data;
