@@ -89,7 +89,7 @@ namespace EBWin4
                 // an index exists.
                 makeIndexButton.Enabled = false;
                 statusMessage.Text = "fts index created successfully";
-                Process.Start("EXPLORER.EXE", System.IO.Path.GetDirectoryName(m_strDataPath));
+                OpenFolder();
             }
             g_working = false;
         }
@@ -109,8 +109,20 @@ namespace EBWin4
             mDictionary.fts_removeIndex(path);
             deleteIndexButton.Enabled = false;
             makeIndexButton.Enabled = true;
-            Process.Start("EXPLORER.EXE", System.IO.Path.GetDirectoryName(m_strDataPath));
+            OpenFolder();
         }
+        /// <summary>Shows the index's folder in Explorer, where there is one.</summary>
+        private void OpenFolder()
+        {
+            try
+            {
+                Process.Start("EXPLORER.EXE", System.IO.Path.GetDirectoryName(m_strDataPath));
+            }
+            catch (System.ComponentModel.Win32Exception)
+            {
+            }
+        }
+
         private void cancelButton_Click(object sender, EventArgs e)
         {
             // While a build runs this button aborts it instead of closing. The worker still

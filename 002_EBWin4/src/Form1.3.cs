@@ -335,7 +335,7 @@ namespace EBWin4
 		    }
 		    else if (strArg.Substring(0,5).CompareTo("image")==0)
 		    {
-			    string fileName=strArg.Substring(13,strArg.Length-13).Replace("/", "\\");
+			    string fileName=strArg.Substring(13,strArg.Length-13).Replace('/', Path.DirectorySeparatorChar);
                 ImageView imageView = new ImageView(fileName);
                 imageView.Owner = this;
                 imageView.Show();

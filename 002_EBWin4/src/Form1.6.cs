@@ -28,10 +28,14 @@ namespace EBWin4
             m_ListPane.PreviewKeyDown += listView1_PreviewKeyDown;
             m_BookMarkPane = new ListPane("Bookmark");
             m_BookMarkPane.SelectListItem += SelectBookMark;
+            m_BookMarkPane.VisibleChanged += (s, e) => { if (m_BookMarkPane.Visible) showBookmarks(); };
             m_RecentPane = new ListPane("Recent");
             m_RecentPane.SelectListItem += SelectRecent;
+            m_RecentPane.VisibleChanged += (s, e) => { if (m_RecentPane.Visible) showRecentItems(); };
             m_WordBookPane = new WordBookPane("WordBook");
             m_WordBookPane.SelectListItem += SelectWordBook;
+            m_WordBookPane.GetListView().DragEnter += Form1_DragEnter;
+            m_WordBookPane.GetListView().DragDrop += Form1_DragDrop;
             m_ComplexPane = new ComplexSearchPane();
             m_DocPane = CreateNewDocument("Dict");
         }

@@ -169,7 +169,8 @@ namespace EBWin4.Tests
         [Fact]
         public void FullTextSearchReadsTheTextOrItsIndex()
         {
-            var d = Open(out _, TestBook.Catalog);
+            string book = TestBook.Copy(TestBook.Catalog);
+            var d = Open(out _, book);
             d.SelectSearchMethod(5);
             d.SearchWord("yellow");
             Assert.Equal(new[] { "banana" }, Titles(d));
@@ -178,13 +179,13 @@ namespace EBWin4.Tests
             Assert.Equal(0, d.SearchWord("yellowfruit"));
             Assert.False(d.HaveSearchMethod(0, 10));
             d.fts_prepare();
-            Assert.Equal(0, d.fts_makeIndex(TestBook.Catalog, "", 1));
+            Assert.Equal(0, d.fts_makeIndex(book, "", 1));
             Assert.Equal(100, d.fts_getPercent());
             d.fts_finish();
             Assert.True(d.HaveSearchMethod(0, 10));
             d.SearchWord("yellowfruit");
             Assert.Equal(new[] { "banana" }, Titles(d));
-            d.fts_removeIndex(Path.GetDirectoryName(TestBook.Catalog));
+            d.fts_removeIndex(Path.GetDirectoryName(book));
             Assert.False(d.HaveSearchMethod(0, 10));
             Assert.Equal(0, d.SearchWord("yellowfruit"));
         }

@@ -94,6 +94,40 @@ namespace EBWin4.Tests
             box.SelectedIndex = i;
         }
 
+        /// <summary>Does what opens a modal form, and acts on that form (closing it) once it shows.</summary>
+        public static void Modal(Action open, Func<Form, bool> which, Action<Form> act)
+        {
+            var timer = new System.Windows.Forms.Timer { Interval = 50 };
+            Exception failure = null;
+            int ticks = 0;
+            timer.Tick += (s, e) =>
+            {
+                var f = Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Visible && which(x));
+                if (f == null && ++ticks > 300)
+                {
+                    timer.Stop();
+                    failure = new TimeoutException("the dialog did not show");
+                    Application.OpenForms.Cast<Form>().LastOrDefault(x => x.Visible && x.Modal)?.Close();
+                }
+                if (f == null) return;
+                timer.Stop();
+                try { act(f); }
+                catch (Exception ex) { failure = ex; f.Close(); }
+            };
+            timer.Start();
+            open();
+            timer.Stop();
+            timer.Dispose();
+            if (failure != null) throw new Exception("acting on the dialog failed", failure);
+        }
+
+        public static void Modal<T>(Action open, Action<T> act) where T : Form =>
+            Modal(open, f => f is T, f => act((T)f));
+
+        /// <summary>Presses OK in a message box (Mono's MessageBoxForm).</summary>
+        public static void AnswerMessageBox(Action open, DialogResult answer) =>
+            Modal(open, f => f.GetType().Name == "MessageBoxForm", f => f.DialogResult = answer);
+
         public void ClickLink(string text)
         {
             var link = Doc.Browser.Links.First(l => Doc.Browser.Text.Substring(l.Start, l.Length) == text);

@@ -15,7 +15,7 @@ namespace EBWin4.Tests
 
         public static string Root => built.Value;
         public static string Catalog => Path.Combine(Root, "a", "testbook", "catalogs");
-        public static string Catalog2 => Path.Combine(Root, "b", "testbook", "catalogs");
+        public static string Catalog2 => Path.Combine(Root, "b", "second", "catalogs");
 
         static string SourceDir()
         {
@@ -29,7 +29,7 @@ namespace EBWin4.Tests
         {
             string root = Path.Combine(Path.GetTempPath(), "ebwin4-books-" + Guid.NewGuid().ToString("N"));
             Run(Path.Combine(SourceDir(), "build.sh"), Path.Combine(root, "a"));
-            Run(Path.Combine(SourceDir(), "build.sh"), Path.Combine(root, "b") + " 第二辞書");
+            Run(Path.Combine(SourceDir(), "build.sh"), Path.Combine(root, "b") + " 第二辞書 second");
             return root;
         }
 
@@ -38,6 +38,21 @@ namespace EBWin4.Tests
             var p = Process.Start(new ProcessStartInfo("/bin/sh", script + " " + args) { UseShellExecute = false });
             p.WaitForExit();
             if (p.ExitCode != 0) throw new InvalidOperationException("building the test book failed");
+        }
+
+        /// <summary>A copy of a book under a new folder (for tests that write beside the book); its catalog.</summary>
+        public static string Copy(string catalog)
+        {
+            string to = Path.Combine(Path.GetTempPath(), "ebwin4-book-" + Guid.NewGuid().ToString("N"));
+            CopyDir(Path.GetDirectoryName(catalog), to);
+            return Path.Combine(to, Path.GetFileName(catalog));
+        }
+
+        public static void CopyDir(string from, string to)
+        {
+            Directory.CreateDirectory(to);
+            foreach (string f in Directory.GetFiles(from)) File.Copy(f, Path.Combine(to, Path.GetFileName(f)));
+            foreach (string d in Directory.GetDirectories(from)) CopyDir(d, Path.Combine(to, Path.GetFileName(d)));
         }
 
         /// <summary>A new, empty home; returns the data folder (~/.config/EBWin4) the programs will use.</summary>

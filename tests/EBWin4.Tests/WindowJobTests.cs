@@ -1,0 +1,268 @@
+using System;
+using System.Drawing;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Windows.Forms;
+using WeifenLuo.WinFormsUI.Docking;
+using Xunit;
+
+namespace EBWin4.Tests
+{
+    /// <summary>The window's remaining jobs: bookmarks, recent, word book, web, dictionaries,
+    /// user-dictionary items, info dialogs, edit menu, keyword history, settings, clipboard, print, tools.</summary>
+    public class WindowJobTests
+    {
+        static string[] Rows(ListPane pane) =>
+            pane.GetListView().Items.Cast<ListViewItem>().Select(i => System.Text.RegularExpressions.Regex.Replace(i.SubItems[1].Text, "<.*?>", "")).ToArray();
+
+        [Fact]
+        public void BookmarksAndRecentItemsAreKeptAndOpened()
+        {
+            string data;
+            using (var g = new Gui(TestBook.Catalog))
+            {
+                data = g.Data;
+                g.Search("cherry");
+                g.Get<ToolStripMenuItem>("addBookmarkToolStripMenuItem2").PerformClick();
+                g.Search("banana");
+                g.Get<ToolStripMenuItem>("addBookmarkToolStripMenuItem").PerformClick();
+                g.Search("apple");
+                var marks = g.Get<ListPane>("m_BookMarkPane");
+                g.Get<ToolStripSplitButton>("bookmarkToolStripSplitButton").PerformButtonClick();
+                Assert.Equal(2, marks.Count());
+                Assert.StartsWith("banana", Rows(marks)[0]);
+                marks.SelectItem(1);
+                Assert.StartsWith("cherry\nA small red fruit", g.DocText);
+                var recent = g.Get<ListPane>("m_RecentPane");
+                g.Get<ToolStripSplitButton>("recentToolStripSplitButton").PerformButtonClick();
+                Assert.Equal(new[] { "apple", "banana", "cherry" }, Rows(recent));
+                recent.SelectItem(1);
+                Assert.StartsWith("banana\n", g.DocText);
+            }
+            using (var g = Gui.Restart(data))
+            {
+                var marks = g.Get<ListPane>("m_BookMarkPane");
+                g.Get<ToolStripMenuItem>("bookmarkToolStripMenuItem2").PerformClick();
+                Assert.Equal(2, marks.Count());
+                marks.SelectItem(0);
+                g.Get<ToolStripMenuItem>("deleteItemToolStripMenuItem").PerformClick();
+                Assert.Equal(1, marks.Count());
+                Assert.StartsWith("cherry", Rows(marks)[0]);
+                g.Get<ToolStripMenuItem>("deleteBookmarkToolStripMenuItem2").PerformClick();
+                Assert.Equal(0, marks.Count());
+                var recent = g.Get<ListPane>("m_RecentPane");
+                g.Get<ToolStripMenuItem>("recentToolStripMenuItem2").PerformClick();
+                Assert.Equal(3, recent.Count());
+                g.Get<ToolStripMenuItem>("deleteRecentToolStripMenuItem2").PerformClick();
+                Assert.Equal(0, recent.Count());
+            }
+            Assert.Equal("", File.ReadAllText(Path.Combine(data, "bookmark.dat")));
+            Assert.Equal("", File.ReadAllText(Path.Combine(data, "recent.dat")));
+        }
+    
+
+        /// <summary>Drops files on a control as a drag-and-drop does.</summary>
+        static void Drop(Control target, params string[] files)
+        {
+            var args = new DragEventArgs(new DataObject(DataFormats.FileDrop, files), 0, 0, 0, DragDropEffects.Copy, DragDropEffects.Copy);
+            typeof(Control).GetMethod("OnDragDrop", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(target, new object[] { args });
+        }
+
+        /// <summary>Picks a file in Mono's file dialog: types its name and presses the dialog's accept button.</summary>
+        static void PickFile(Form dialog, string path)
+        {
+            var all = dialog.Controls.Cast<Control>().SelectMany(Flatten).ToList();
+            all.OfType<ComboBox>().First(c => c.Name == "fileNameComboBox" || c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
+            all.OfType<Button>().First(b => b.Text == "Open" || b.Text == "OK" || b.Text == "&Open").PerformClick();
+        }
+
+        static System.Collections.Generic.IEnumerable<Control> Flatten(Control c) =>
+            new[] { c }.Concat(c.Controls.Cast<Control>().SelectMany(Flatten));
+
+        [Fact]
+        public void WordBookIsImportedByMenuAndDropAndSearchesAWord()
+        {
+            using (var g = new Gui(TestBook.Catalog))
+            {
+                string txt = Path.Combine(g.Data, "words.txt");
+                File.WriteAllText(txt, "cherry\t2\nbanana\t5\n");
+                var book = g.Get<WordBookPane>("m_WordBookPane");
+                book.Activate();
+                Drop(book.GetListView(), txt);
+                Assert.Equal(new[] { "☆☆", "☆☆☆" }, Rows(book));
+                book.SelectItem(1);
+                g.WaitSearch();
+                Assert.Equal("banana", g.Get<ToolStripComboBox>("searchWord").Text);
+                Assert.StartsWith("banana\n", g.DocText);
+                string csv = Path.Combine(g.Data, "words.csv");
+                File.WriteAllText(csv, "\"apple\",1\n");
+                Gui.Modal(() => g.Get<ToolStripMenuItem>("importWordBookToolStripMenuItem1").PerformClick(),
+                    f => f.GetType().FullName.Contains("CommonDialog"), f => PickFile(f, csv));
+                Assert.Equal(new[] { "☆" }, Rows(book));
+                Assert.Equal("apple", book.GetText(0));
+            }
+        }
+
+        [Fact]
+        public void WebDictionariesAreEditedListedAndOpenedInAWebTab()
+        {
+            using (var g = new Gui(TestBook.Catalog))
+            {
+                Gui.Modal<WebDictionaryDialog>(() => g.Get<ToolStripMenuItem>("editWebDictionariesToolStripMenuItem").PerformClick(), d =>
+                {
+                    d.grid.Rows.Add("Example", "http://dictionary.invalid/search?q=", "&x=1", "utf8", true);
+                    d.grid.Rows.Add("Off", "http://off.invalid/", "", "utf8", false);
+                    d.DialogResult = DialogResult.OK;
+                });
+                Assert.Contains("Example\thttp://dictionary.invalid/search?q=\t&x=1\tutf8\t1", File.ReadAllText(Path.Combine(g.Data, "engines.dat")));
+                Gui.Modal<WebDictionaryDialog>(() => g.Get<ToolStripMenuItem>("editWebDictionariesToolStripMenuItem").PerformClick(), d =>
+                {
+                    d.grid.Rows.Add("Dropped", "http://x.invalid/", "", "utf8", true);
+                    d.DialogResult = DialogResult.Cancel;
+                });
+                Assert.Equal(2, g.Get<WebDictionary>("m_webDictionary").Count());
+                g.Get<ToolStripComboBox>("searchWord").Text = "りんご";
+                g.Get<ToolStripSplitButton>("webToolStripSplitButton").PerformButtonClick();
+                Assert.Equal(new[] { "Example" }, Rows(g.List));
+                g.List.SelectItem(0);
+                var web = g.Dock.Documents.OfType<WebPane2>().Single();
+                Assert.Equal("Example", web.TabText);
+                Assert.Equal("http://dictionary.invalid/search?q=%E3%82%8A%E3%82%93%E3%81%94&x=1", web.Url);
+                Assert.Contains(web.Url, web.Browser.Text);
+                g.Method("Web");
+                Assert.Equal(new[] { "Example" }, Rows(g.List));
+            }
+        }
+    
+
+        static string[] Names(Gui g)
+        {
+            var d = g.Get<EBLibCLR.Dictionary>("mDictionary");
+            return Enumerable.Range(0, d.GetDictionaryCount()).Select(i => d.GetDictionaryName(i)).ToArray();
+        }
+
+        [Fact]
+        public void DictionariesAreAddedByMenuAndDropAndReloadedFromAFolder()
+        {
+            using (var g = new Gui())
+            {
+                Gui.Modal(() => g.Get<ToolStripMenuItem>("addDictionaryToolStripMenuItem").PerformClick(),
+                    f => f.GetType().FullName.Contains("CommonDialog"), f => PickFile(f, TestBook.Catalog));
+                Assert.Equal(new[] { "テスト辞書" }, Names(g));
+                string dsl = Path.Combine(g.Data, "words.dsl");
+                File.WriteAllText(dsl, "#NAME \"Words\"\r\n\r\nkiwi\r\n\ta green fruit\r\n", Encoding.Unicode);
+                string ifo = Path.Combine(g.Data, "star.ifo");
+                File.WriteAllText(ifo, "StarDict's dict ifo file\n");
+                Drop(g.Form, TestBook.Catalog2, dsl, ifo);
+                Gui.Pump(() => Names(g).Length == 4);
+                Assert.Equal(new[] { "テスト辞書", "第二辞書", "star", "Words" }, Names(g));
+                Assert.True(File.Exists(dsl + ".ebd"));
+                Assert.Equal(5, g.Get<ToolStrip>("toolStrip2").Items.Count);
+                g.Get<ToolStripComboBox>("dictionarySelector").SelectedIndex = 4;
+                g.Search("kiwi");
+                Assert.Contains("a green fruit", g.DocText);
+                Assert.Equal(4, File.ReadAllLines(Path.Combine(g.Data, "EBPOCKET.GRP")).Length);
+                TestBook.CopyDir(Path.GetDirectoryName(TestBook.Catalog), Path.Combine(g.Data, "books", "one"));
+                Gui.Modal(() => g.Get<ToolStripMenuItem>("reloadDictionariesToolStripMenuItem").PerformClick(),
+                    f => f.GetType().FullName.Contains("CommonDialog"), f => f.Controls.Cast<Control>().SelectMany(Flatten).OfType<Button>().First(b => b.Text == "OK").PerformClick());
+                Assert.Equal(new[] { "star", "Words", "テスト辞書" }, Names(g));
+                Assert.StartsWith(Path.Combine(g.Data, "books", "one"), g.Get<EBLibCLR.Dictionary>("mDictionary").GetCatalog(2));
+            }
+        }
+
+        [Fact]
+        public void DictionariesDialogEditsGroupsListsProfileAndTheFullTextIndex()
+        {
+            string book = TestBook.Copy(TestBook.Catalog);
+            using (var g = new Gui(book, TestBook.Catalog2))
+            {
+                var d = g.Get<EBLibCLR.Dictionary>("mDictionary");
+                Gui.Modal<DictionaryDialogBox>(() => g.Get<ToolStripMenuItem>("editDictionariesToolStripMenuItem").PerformClick(), dlg =>
+                {
+                    dlg.dictList.SelectedIndex = 1;
+                    ((Button)dlg.Controls["Up"]).PerformClick();
+                    dlg.shortNameTextBox.Text = "Two";
+                    ((Button)dlg.Controls["Set"]).PerformClick();
+                    dlg.dictList.SelectedIndex = 1;
+                    Gui.Modal<FTSIndexUtil>(() => ((Button)dlg.Controls["Full text..."]).PerformClick(), fts =>
+                    {
+                        var make = (Button)fts.Controls["makeIndexButton"];
+                        make.PerformClick();
+                        Gui.Pump(() => ((Button)fts.Controls["deleteIndexButton"]).Enabled);
+                        fts.Close();
+                    });
+                    dlg.groupTitleTextBox.Text = "Books";
+                    ((Button)dlg.Controls["Rename"]).PerformClick();
+                    dlg.groupTitleTextBox.Text = "Extra";
+                    ((Button)dlg.Controls["Add group"]).PerformClick();
+                    dlg.groupList.SelectedIndex = 3;
+                    Gui.Modal(() => ((Button)dlg.Controls["Add..."]).PerformClick(), f => f.GetType().FullName.Contains("CommonDialog"), f => PickFile(f, TestBook.Catalog));
+                    dlg.DialogResult = DialogResult.OK;
+                });
+                Assert.Equal(new[] { "第二辞書", "テスト辞書" }, Names(g));
+                Assert.Equal(new[] { "All", "Two", "テスト" }, g.Get<ToolStrip>("toolStrip2").Items.Cast<ToolStripItem>().Select(i => i.Text).ToArray());
+                Assert.True(d.HaveSearchMethod(1, 10));
+                Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(book), "testbook.fts")));
+                string groups = File.ReadAllText(Path.Combine(g.Data, "groups.dat"));
+                Assert.Contains("EBPOCKET.GRP\tBooks", groups);
+                Assert.Contains("EBPOCKET3.GRP\tExtra", groups);
+                Assert.Single(File.ReadAllLines(Path.Combine(g.Data, "EBPOCKET3.GRP")));
+                g.Get<ToolStripComboBox>("dictionarySelector").SelectedIndex = 2;
+                g.Method("Full text*");
+                g.Search("yellowfruit");
+                Assert.Equal(new[] { "banana" }, g.Rows);
+                Gui.Modal<DictionaryDialogBox>(() => g.Get<ToolStripMenuItem>("editDictionariesToolStripMenuItem").PerformClick(), dlg =>
+                {
+                    dlg.dictList.SelectedIndex = 1;
+                    Gui.Modal<FTSIndexUtil>(() => ((Button)dlg.Controls["Full text..."]).PerformClick(), fts =>
+                    {
+                        ((Button)fts.Controls["deleteIndexButton"]).PerformClick();
+                        fts.Close();
+                    });
+                    dlg.groupTitleTextBox.Text = "Dropped";
+                    ((Button)dlg.Controls["Add group"]).PerformClick();
+                    dlg.DialogResult = DialogResult.Cancel;
+                });
+                Assert.False(d.HaveSearchMethod(1, 10));
+                Assert.DoesNotContain("Dropped", File.ReadAllText(Path.Combine(g.Data, "groups.dat")));
+            }
+        }
+
+        [Fact]
+        public void UserDictionaryItemsAreAddedEditedAndDeleted()
+        {
+            string data = TestBook.NewHome();
+            string ebd = Path.Combine(data, "mine.ebd");
+            var setup = TestBook.Group(data, "EBPOCKET.GRP");
+            setup.CreateUserDictionary(ebd, "MINE", "", "", "", "", "", "", "", "", "", "", 1, 0);
+            setup.AddCatalog(ebd);
+            setup.SaveGroup("EBPOCKET.GRP");
+            using (var g = Gui.Restart(data))
+            {
+                Gui.Modal<DictItemDialog>(() => g.Get<ToolStripMenuItem>("addItemToolStripMenuItem").PerformClick(), dlg =>
+                {
+                    dlg.boxes[1].Text = "kiwi";
+                    dlg.boxes[3].Text = "A green fruit.";
+                    dlg.boxes[4].Text = "kiwi";
+                    dlg.DialogResult = DialogResult.OK;
+                });
+                g.Search("kiwi");
+                Assert.Equal("kiwi\nA green fruit.", g.DocText);
+                var ctx = g.Get<ContextMenuStrip>("resultContextMenuStrip");
+                Assert.Same(ctx, g.List.GetListView().ContextMenuStrip);
+                Gui.Modal<DictItemDialog>(() => g.Get<ToolStripMenuItem>("editContextItemToolStripMenuItem").PerformClick(), dlg =>
+                {
+                    Assert.Equal("A green fruit.", dlg.boxes[3].Text);
+                    dlg.boxes[3].Text = "A furry fruit.";
+                    dlg.DialogResult = DialogResult.OK;
+                });
+                g.Search("kiwi");
+                Assert.Equal("kiwi\nA furry fruit.", g.DocText);
+                Gui.AnswerMessageBox(() => g.Get<ToolStripMenuItem>("deleteContextItemToolStripMenuItem").PerformClick(), DialogResult.OK);
+                g.Search("kiwi");
+                Assert.Empty(g.Rows);
+            }
+        }
+    }
+}
