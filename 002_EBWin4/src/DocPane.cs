@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Forms;
 using WeifenLuo.WinFormsUI.Docking;
 
@@ -48,9 +49,12 @@ namespace EBWin4
             };
             find.Click += (s, e) =>
             {
-                int from = Browser.SelectionStart + Browser.SelectionLength;
-                int at = box.Text.Length == 0 ? -1 : Browser.Find(box.Text, from < Browser.TextLength ? from : 0, RichTextBoxFinds.None);
-                if (at < 0 && box.Text.Length > 0) Browser.Find(box.Text, 0, RichTextBoxFinds.None);
+                if (box.Text.Length == 0) return;
+                string text = Browser.Text;
+                int from = Math.Min(Browser.SelectionStart + Browser.SelectionLength, text.Length);
+                int at = text.IndexOf(box.Text, from, StringComparison.CurrentCultureIgnoreCase);
+                if (at < 0) at = text.IndexOf(box.Text, StringComparison.CurrentCultureIgnoreCase);
+                if (at >= 0) Browser.Select(at, box.Text.Length);
             };
             dlg.Controls.Add(box);
             dlg.Controls.Add(find);

@@ -264,5 +264,205 @@ namespace EBWin4.Tests
                 Assert.Empty(g.Rows);
             }
         }
+    
+
+        [Fact]
+        public void TagInfoBookInfoHexDumpImageAndSound()
+        {
+            using (var g = new Gui(TestBook.Catalog))
+            {
+                g.Search("banana");
+                Gui.Modal<TextDialog>(() => g.Get<ToolStripMenuItem>("tagInfoToolStripMenuItem").PerformClick(), d =>
+                {
+                    Assert.StartsWith("Tag Info [page=", d.Text);
+                    Assert.Contains("<KEYWORD>banana</KEYWORD>", d.textBox.Text);
+                    d.Close();
+                });
+                Gui.Modal<TextDialog>(() => g.Get<ToolStripMenuItem>("bookInfoToolStripMenuItem").PerformClick(), d =>
+                {
+                    Assert.Equal("Book Info", d.Text);
+                    Assert.Contains("title: テスト辞書", d.textBox.Text);
+                    d.Close();
+                });
+                Gui.Modal<HexDialog>(() => g.Get<ToolStripMenuItem>("hexDumpToolStripMenuItem").PerformClick(), d =>
+                {
+                    var text = (TextBox)d.Controls["textBox1"];
+                    string first = text.Text;
+                    Assert.Matches("^0000000[0-9A-F]:0000 ", first);
+                    var next = (ToolStripButton)((ToolStrip)d.Controls["toolStrip1"]).Items["nextButton"];
+                    next.PerformClick();
+                    Assert.NotEqual(first, text.Text);
+                    d.Close();
+                });
+                g.ClickLink("picture");
+                var view = Application.OpenForms.OfType<ImageView>().Single();
+                Gui.Pump(() => view.Text == "4Wx2H");
+                view.Close();
+                g.ClickLink("sound");
+                var player = g.Get<WMPLib.WindowsMediaPlayer>("mediaPlayer");
+                Assert.EndsWith(".wav", player.URL);
+                Assert.True(player.Playing);
+                Assert.True(File.Exists(player.URL));
+            }
+        }
+
+        [Fact]
+        public void EditMenuInTheSearchBoxTheDocumentAndTheList()
+        {
+            using (var g = new Gui(TestBook.Catalog))
+            {
+                g.Method("Prefix");
+                g.Search("app");
+                var box = g.Get<ToolStripComboBox>("searchWord");
+                box.ComboBox.Focus();
+                Gui.Pump(() => box.ComboBox.Focused);
+                box.Text = "apple pie";
+                box.SelectionStart = 6;
+                box.SelectionLength = 3;
+                g.Get<ToolStripMenuItem>("editToolStripMenuItem").ShowDropDown();
+                Assert.True(g.Get<ToolStripMenuItem>("pasteToolStripMenuItem").Enabled);
+                g.Get<ToolStripMenuItem>("editToolStripMenuItem").HideDropDown();
+                g.Get<ToolStripMenuItem>("cutToolStripMenuItem").PerformClick();
+                Assert.Equal("apple ", box.Text);
+                Assert.Equal("pie", Clipboard.GetText());
+                box.SelectionStart = 0;
+                box.SelectionLength = 0;
+                g.Get<ToolStripMenuItem>("pasteToolStripMenuItem").PerformClick();
+                Assert.Equal("pieapple ", box.Text);
+                g.Get<ToolStripMenuItem>("selectAllToolStripMenuItem").PerformClick();
+                g.Get<ToolStripMenuItem>("copyToolStripMenuItem").PerformClick();
+                Assert.Equal("pieapple ", Clipboard.GetText());
+                g.Doc.Browser.Focus();
+                Gui.Pump(() => !box.ComboBox.Focused);
+                g.Get<ToolStripMenuItem>("selectAllToolStripMenuItem").PerformClick();
+                g.Get<ToolStripMenuItem>("copyToolStripMenuItem").PerformClick();
+                Assert.StartsWith("apple\nA round fruit", Clipboard.GetText());
+                g.Get<ToolStripMenuItem>("findToolStripMenuItem").PerformClick();
+                var find = Application.OpenForms.Cast<Form>().Single(f => f.Text == "Find");
+                find.Controls.OfType<TextBox>().Single().Text = "tree";
+                find.Controls.OfType<Button>().Single().PerformClick();
+                find.Close();
+                Assert.Equal("tree", g.Doc.Browser.SelectedText);
+                g.Get<ToolStripMenuItem>("copyListToolStripMenuItem").PerformClick();
+                Assert.Equal("テスト\tapple\nテスト\tapplication\nテスト\tapply\n", Clipboard.GetText());
+            }
+        }
+
+        [Fact]
+        public void KeywordHistoryIsKeptOpenedCopiedAndDeleted()
+        {
+            string data;
+            using (var g = new Gui(TestBook.Catalog))
+            {
+                data = g.Data;
+                g.Search("apple");
+                g.Search("cherry");
+                var box = g.Get<ToolStripComboBox>("searchWord");
+                Assert.Equal(new[] { "cherry", "apple" }, box.Items.Cast<string>().ToArray());
+            }
+            using (var g = Gui.Restart(data))
+            {
+                var box = g.Get<ToolStripComboBox>("searchWord");
+                Assert.Equal(new[] { "cherry", "apple" }, box.Items.Cast<string>().ToArray());
+                Gui.Modal<TextDialog>(() => g.Get<ToolStripMenuItem>("keywordHistoryToolStripMenuItem").PerformClick(), d =>
+                {
+                    Assert.Equal("cherry\r\napple", d.textBox.Text);
+                    d.Close();
+                });
+                g.Get<ToolStripMenuItem>("copyHistoryToolStripMenuItem").PerformClick();
+                Assert.Equal("cherry\r\napple", Clipboard.GetText());
+                g.Get<ToolStripMenuItem>("deleteKeywordHistoryToolStripMenuItem").PerformClick();
+                Assert.Empty(box.Items);
+                Assert.Equal("", File.ReadAllText(Path.Combine(data, "history.txt")));
+            }
+        }
+
+        [Fact]
+        public void SettingsApplyAtOnceAndOnTheNextStart()
+        {
+            string data;
+            using (var g = new Gui(TestBook.Catalog))
+            {
+                data = g.Data;
+                Gui.Modal<SettingsDialog>(() => g.Get<ToolStripButton>("settingsToolStripButton").PerformClick(), d =>
+                {
+                    var s = (System.Configuration.ApplicationSettingsBase)d.grid.SelectedObject;
+                    s["MaxHit"] = 2;
+                    s["listFontSize"] = 14f;
+                    s["Orientation"] = 2;
+                    s["ClipboardSearch"] = 1;
+                    d.DialogResult = DialogResult.OK;
+                });
+                Assert.Equal(2, g.Get<int>("m_maxHit"));
+                Assert.Equal(14f, g.List.GetListView().Font.Size);
+                Assert.Equal(DockState.DockTop, g.List.DockState);
+                g.Method("Prefix");
+                g.Search("app");
+                Assert.Equal(2, g.Rows.Length);
+                Clipboard.SetText("cherry");
+                Gui.Pump(() => g.Rows.SequenceEqual(new[] { "cherry" }));
+                Gui.Modal<SettingsDialog>(() => g.Get<ToolStripMenuItem>("settingsToolStripMenuItem").PerformClick(), d =>
+                {
+                    ((System.Configuration.ApplicationSettingsBase)d.grid.SelectedObject)["MaxHit"] = 7;
+                    d.DialogResult = DialogResult.Cancel;
+                });
+                Assert.Equal(2, g.Get<int>("m_maxHit"));
+            }
+            Gui.Settings.Reload();
+            using (var g = Gui.Restart(data))
+            {
+                Assert.Equal(2, g.Get<int>("m_maxHit"));
+                Assert.Equal(DockState.DockTop, g.List.DockState);
+            }
+        }
+
+        [Fact]
+        public void PrintAndPrintPreviewOfTheDocument()
+        {
+            using (var g = new Gui(TestBook.Catalog))
+            {
+                g.Search("apple");
+                Gui.Modal<PrintPreviewDialog>(() => g.Get<ToolStripMenuItem>("printPreviewToolStripMenuItem").PerformClick(), d =>
+                {
+                    Gui.Pump(() => d.PrintPreviewControl.Document != null);
+                    d.Close();
+                });
+                int pages = 0;
+                Gui.Modal(() => g.Get<ToolStripMenuItem>("printToolStripMenuItem").PerformClick(), f => f.GetType().FullName.Contains("CommonDialog"), f =>
+                {
+                    f.Controls.Cast<Control>().SelectMany(Flatten).OfType<Button>().First(b => b.Text == "OK" || b.Text == "&Print" || b.Text == "Print").PerformClick();
+                    pages++;
+                });
+                Assert.Equal(1, pages);
+            }
+        }
+
+        [Fact]
+        public void ToolsGaijiMapUtilitiesAboutAndReadme()
+        {
+            using (var g = new Gui(TestBook.Catalog))
+            {
+                string uni = Path.Combine(g.Data, "testbook.uni");
+                var bytes = new byte[] { 0, 0, 0, 1, 0xA1, 0x21, 0, 0, 0, 0, 0x26, 0x05, 0, 0, 0, 0, 0, 0, 0, 1, 0xA1, 0x21, 0, 0, 0, 0, 0x26, 0x06, 0, 0, 0, 0 };
+                File.WriteAllBytes(uni, bytes);
+                Gui.AnswerMessageBox(() =>
+                    Gui.Modal(() => g.Get<ToolStripMenuItem>("logovistaGaijiConverterToolStripMenuItem").PerformClick(),
+                        f => f.GetType().FullName.Contains("CommonDialog"), f => PickFile(f, uni)), DialogResult.OK);
+                string map = File.ReadAllText(Path.Combine(g.Data, "GAIJI", "testbook.map"));
+                Assert.Contains("ha121\tu2605", map);
+                Assert.Contains("za121\tu2606", map);
+                g.Search("apply");
+                Assert.Contains("To put to use. ☆ common word.", g.DocText);
+                g.Get<ToolStripMenuItem>("eBMakerToolStripMenuItem").PerformClick();
+                g.Get<ToolStripMenuItem>("eBShrinkToolStripMenuItem").PerformClick();
+                g.Get<ToolStripMenuItem>("rEADMEToolStripMenuItem").PerformClick();
+                Assert.Single(Application.OpenForms.Cast<Form>().Where(f => f.TopLevel));
+                Gui.Modal<AboutDialog>(() => g.Get<ToolStripMenuItem>("aboutEBWin2ToolStripMenuItem").PerformClick(), d =>
+                {
+                    Assert.Contains("EBWin4 Ver.", d.Controls.OfType<Label>().Single().Text);
+                    d.Close();
+                });
+            }
+        }
     }
 }
