@@ -70,7 +70,7 @@ namespace EBWin4
 
         void AddButton(string text, int x, int y, Action click)
         {
-            var b = new Button { Text = text, Location = new Point(x, y), Width = 86, Name = text };
+            var b = new Button { Text = text, Location = new Point(x, y), Width = 86, Name = text, AutoSize = true };
             b.Click += (s, e) => click();
             Controls.Add(b);
         }

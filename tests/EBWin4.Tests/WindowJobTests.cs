@@ -412,6 +412,7 @@ namespace EBWin4.Tests
             using (var g = Gui.Restart(data))
             {
                 Assert.Equal(2, g.Get<int>("m_maxHit"));
+                Assert.Equal(System.Drawing.Color.Black.ToArgb(), g.Get<System.Drawing.Color>("m_fgColor").ToArgb());
                 Assert.Equal(DockState.DockTop, g.List.DockState);
             }
         }

@@ -12,6 +12,16 @@ namespace EBWin4.Properties
 
         public static Settings Default => defaultInstance;
 
+        public Settings()
+        {
+            // Mono writes a value that was never set (its default) as empty text, which reads back
+            // as an empty colour or zero: every value is set to itself before saving.
+            SettingsSaving += (s, e) =>
+            {
+                foreach (SettingsProperty p in Properties) this[p.Name] = this[p.Name];
+            };
+        }
+
         [UserScopedSetting, DefaultSettingValue("")]
         public string DataPath
         {
