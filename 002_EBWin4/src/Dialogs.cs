@@ -116,14 +116,8 @@ namespace EBWin4
             grid.Columns.Add("encode", "Encoding (sjis, euc, utf8)");
             grid.Columns.Add(new DataGridViewCheckBoxColumn { Name = "use", HeaderText = "Use" });
             foreach (var i in w.Items) grid.Rows.Add(i.title, i.pre, i.post, i.encode, i.use);
-            var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 34 };
-            var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
-            var ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
-            buttons.Controls.Add(cancel);
-            buttons.Controls.Add(ok);
             Controls.Add(grid);
-            Controls.Add(buttons);
-            CancelButton = cancel;
+            SettingsDialog.AddOkCancel(this, false);
             FormClosing += (s, e) =>
             {
                 if (DialogResult != DialogResult.OK) return;
@@ -153,15 +147,21 @@ namespace EBWin4
             ClientSize = new Size(480, 520);
             ShowIcon = false;
             grid.SelectedObject = settings;
+            Controls.Add(grid);
+            AddOkCancel(this, true);
+        }
+
+        /// <summary>OK and Cancel at the bottom right of a dialog; Enter presses OK when accept is set.</summary>
+        public static void AddOkCancel(Form dialog, bool accept)
+        {
             var buttons = new FlowLayoutPanel { Dock = DockStyle.Bottom, FlowDirection = FlowDirection.RightToLeft, Height = 34 };
             var cancel = new Button { Text = "Cancel", DialogResult = DialogResult.Cancel };
             var ok = new Button { Text = "OK", DialogResult = DialogResult.OK };
             buttons.Controls.Add(cancel);
             buttons.Controls.Add(ok);
-            Controls.Add(grid);
-            Controls.Add(buttons);
-            AcceptButton = ok;
-            CancelButton = cancel;
+            dialog.Controls.Add(buttons);
+            dialog.CancelButton = cancel;
+            if (accept) dialog.AcceptButton = ok;
         }
     }
 }

@@ -12,13 +12,6 @@ namespace EBWin4.Tests
         static EBLibCLR.Dictionary Open(params string[] catalogs) =>
             TestBook.Group(TestBook.NewHome(), "EBPOCKET.GRP", catalogs);
 
-        static string[] Titles(EBLibCLR.Dictionary d)
-        {
-            var t = new string[d.GetCount()];
-            for (int i = 0; i < t.Length; i++) { d.SelectItem(i); t[i] = d.GetTitle(); }
-            return t;
-        }
-
         [Fact]
         public void GroupFileSavesAndLoadsTheDictionaries()
         {
@@ -58,14 +51,14 @@ namespace EBWin4.Tests
             Assert.False(d.HaveSearchMethod(5, 0));
             d.SelectSearchMethod(1);
             d.SearchWord("ple");
-            Assert.Equal(new[] { "apple" }, Titles(d));
+            Assert.Equal(new[] { "apple" }, TestBook.Titles(d));
             d.SelectSearchMethod(6);
             d.SearchWord("ban");
-            Assert.Equal(new[] { "banana" }, Titles(d));
+            Assert.Equal(new[] { "banana" }, TestBook.Titles(d));
             d.SetIncrementalSearch(1);
             d.SelectSearchMethod(2);
             d.SearchWord("ban");
-            Assert.Equal(new[] { "banana" }, Titles(d));
+            Assert.Equal(new[] { "banana" }, TestBook.Titles(d));
         }
 
         [Fact]
@@ -97,16 +90,16 @@ namespace EBWin4.Tests
             Assert.Equal(0, d.SearchWord("ringo"));
             d.SetRomakana(1);
             d.SearchWord("ringo");
-            Assert.Equal(new[] { "りんご" }, Titles(d));
+            Assert.Equal(new[] { "りんご" }, TestBook.Titles(d));
             Assert.Equal(0, d.SearchWord("applied"));
             d.SetWordInflect(1);
             d.SearchWord("applied");
-            Assert.Equal(new[] { "apply" }, Titles(d));
+            Assert.Equal(new[] { "apply" }, TestBook.Titles(d));
             d.SearchWord("cherries");
-            Assert.Equal(new[] { "cherry" }, Titles(d));
+            Assert.Equal(new[] { "cherry" }, TestBook.Titles(d));
             d.SetUnaccentedString(1);
             d.SearchWord("bánána");
-            Assert.Equal(new[] { "banana" }, Titles(d));
+            Assert.Equal(new[] { "banana" }, TestBook.Titles(d));
         }
 
         [Fact]

@@ -16,13 +16,6 @@ namespace EBWin4.Tests
             return TestBook.Group(data, "EBPOCKET.GRP", catalogs);
         }
 
-        static string[] Titles(EBLibCLR.Dictionary d)
-        {
-            var t = new string[d.GetCount()];
-            for (int i = 0; i < t.Length; i++) { d.SelectItem(i); t[i] = d.GetTitle(); }
-            return t;
-        }
-
         static string Show(EBLibCLR.Dictionary d, string word)
         {
             d.SearchWord(word);
@@ -39,13 +32,13 @@ namespace EBWin4.Tests
             Assert.Contains(">Apples</a>", d.GetMenu(0));
             Assert.Equal("", d.GetGraphicMenu(0));
             Assert.Equal(2, d.ParseMenu(0));
-            Assert.Equal(new[] { "Apples", "Bananas" }, Titles(d));
+            Assert.Equal(new[] { "Apples", "Bananas" }, TestBook.Titles(d));
             d.SelectItem(1);
             Assert.Contains("A long yellow fruit.", d.GetText());
             Assert.True(d.HaveSearchMethod(0, 4));
             d.SelectSearchMethod(4);
             d.SearchWord("fruit red");
-            Assert.Equal(new[] { "apple" }, Titles(d));
+            Assert.Equal(new[] { "apple" }, TestBook.Titles(d));
         }
 
         [Fact]
@@ -173,7 +166,7 @@ namespace EBWin4.Tests
             var d = Open(out _, book);
             d.SelectSearchMethod(5);
             d.SearchWord("yellow");
-            Assert.Equal(new[] { "banana" }, Titles(d));
+            Assert.Equal(new[] { "banana" }, TestBook.Titles(d));
             d.SelectItem(0);
             Assert.Contains("A long <span class=\"key\">yellow</span> fruit.", d.GetText());
             Assert.Equal(0, d.SearchWord("yellowfruit"));
@@ -184,7 +177,7 @@ namespace EBWin4.Tests
             d.fts_finish();
             Assert.True(d.HaveSearchMethod(0, 10));
             d.SearchWord("yellowfruit");
-            Assert.Equal(new[] { "banana" }, Titles(d));
+            Assert.Equal(new[] { "banana" }, TestBook.Titles(d));
             d.fts_removeIndex(Path.GetDirectoryName(book));
             Assert.False(d.HaveSearchMethod(0, 10));
             Assert.Equal(0, d.SearchWord("yellowfruit"));

@@ -12,6 +12,30 @@ namespace EBWin4.Tests
     public static class TestBook
     {
         static readonly Lazy<string> built = new Lazy<string>(Build);
+        static readonly string runDir = Path.Combine(Path.GetTempPath(), "ebwin4-tests", Process.GetCurrentProcess().Id.ToString());
+
+        /// <summary>Each run's folders are under ebwin4-tests/PID; those of runs that have ended go.</summary>
+        static TestBook()
+        {
+            string all = Path.GetDirectoryName(runDir);
+            if (!Directory.Exists(all)) return;
+            foreach (string dir in Directory.GetDirectories(all))
+            {
+                int.TryParse(Path.GetFileName(dir), out int pid);
+                bool alive;
+                try { alive = !Process.GetProcessById(pid).HasExited; }
+                catch (ArgumentException) { alive = false; }
+                if (!alive) Directory.Delete(dir, true);
+            }
+        }
+
+        /// <summary>A new temporary folder of this run.</summary>
+        static string TempDir(string prefix)
+        {
+            string dir = Path.Combine(runDir, prefix + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            return dir;
+        }
 
         public static string Root => built.Value;
         public static string Catalog => Path.Combine(Root, "a", "testbook", "catalogs");
@@ -27,7 +51,7 @@ namespace EBWin4.Tests
 
         static string Build()
         {
-            string root = Path.Combine(Path.GetTempPath(), "ebwin4-books-" + Guid.NewGuid().ToString("N"));
+            string root = TempDir("ebwin4-books-");
             Run(Path.Combine(SourceDir(), "build.sh"), Path.Combine(root, "a"));
             Run(Path.Combine(SourceDir(), "build.sh"), Path.Combine(root, "b") + " 第二辞書 second");
             return root;
@@ -43,7 +67,7 @@ namespace EBWin4.Tests
         /// <summary>A copy of a book under a new folder (for tests that write beside the book); its catalog.</summary>
         public static string Copy(string catalog)
         {
-            string to = Path.Combine(Path.GetTempPath(), "ebwin4-book-" + Guid.NewGuid().ToString("N"));
+            string to = TempDir("ebwin4-book-");
             CopyDir(Path.GetDirectoryName(catalog), to);
             return Path.Combine(to, Path.GetFileName(catalog));
         }
@@ -58,7 +82,7 @@ namespace EBWin4.Tests
         /// <summary>A new, empty home; returns the data folder (~/.config/EBWin4) the programs will use.</summary>
         public static string NewHome()
         {
-            string home = Path.Combine(Path.GetTempPath(), "ebwin4-home-" + Guid.NewGuid().ToString("N"));
+            string home = TempDir("ebwin4-home-");
             Directory.CreateDirectory(Path.Combine(home, ".config"));
             Environment.SetEnvironmentVariable("HOME", home);
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(home, ".config"));
@@ -66,6 +90,14 @@ namespace EBWin4.Tests
             string data = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData) + "/EBWin4";
             Directory.CreateDirectory(data);
             return data;
+        }
+
+        /// <summary>The headings of the search results.</summary>
+        public static string[] Titles(EBLibCLR.Dictionary d)
+        {
+            var t = new string[d.GetCount()];
+            for (int i = 0; i < t.Length; i++) { d.SelectItem(i); t[i] = d.GetTitle(); }
+            return t;
         }
 
         /// <summary>A dictionary whose group file holds the given books, saved as the window saves it.</summary>

@@ -40,13 +40,6 @@ namespace EBWin4.Tests
             return config["Output_Path"].Replace('\\', '/');
         }
 
-        static string[] Titles(EBLibCLR.Dictionary d)
-        {
-            var t = new string[d.GetCount()];
-            for (int i = 0; i < t.Length; i++) { d.SelectItem(i); t[i] = d.GetTitle(); }
-            return t;
-        }
-
         [Fact]
         public void DslImportIsSearchedByHeadwordAndAlternateAndShownAsHtml()
         {
@@ -61,7 +54,7 @@ namespace EBWin4.Tests
             Assert.Equal("Test DSL", d.GetDictionaryName(0));
             Assert.Equal(5, d.GetEBType(0));
             d.SearchWord("pears");
-            Assert.Equal(new[] { "pear" }, Titles(d));
+            Assert.Equal(new[] { "pear" }, TestBook.Titles(d));
             d.SelectItem(0);
             Assert.True(d.GetRowId(0) > 0);
             Assert.Contains("Another <span style=\"color:green\">fruit</span> [sic].", d.GetText());
@@ -73,7 +66,7 @@ namespace EBWin4.Tests
             Assert.DoesNotContain("plum", text);
             d.SelectSearchMethod(0);
             d.SearchWord("pl");
-            Assert.Equal(new[] { "plums" }, Titles(d));
+            Assert.Equal(new[] { "plums" }, TestBook.Titles(d));
             d.SelectSearchMethod(1);
             Assert.Equal(0, d.SearchWord("ear"));
         }

@@ -206,15 +206,8 @@ namespace EBWin4.Tests
             return Process.Start(psi);
         }
 
-        static void WaitFor(Func<bool> until)
-        {
-            var sw = Stopwatch.StartNew();
-            while (!until())
-            {
-                Assert.True(sw.ElapsedMilliseconds < 30000, "timed out");
-                Thread.Sleep(100);
-            }
-        }
+        /// <summary>Waits, answering X selection requests meanwhile (the tests may own the clipboard).</summary>
+        static void WaitFor(Func<bool> until) => Gui.Pump(until, 30000);
 
         static string Recent(string data) => File.Exists(Path.Combine(data, "recent.dat")) ? File.ReadAllText(Path.Combine(data, "recent.dat")) : "";
 
