@@ -185,6 +185,7 @@ namespace EBWin4
             sec["VERTICAL"] = verticalCheckBox.Checked ? "1" : "0";
             m_profile.Replace(sec);
             m_profile.Save(m_profilePath);
+            mDictionary.ReloadProfile();
         }
 
         void FullTextIndex()

@@ -157,6 +157,24 @@ namespace EBLib.Dict
 
         byte[] Key(string word) => TextEncoding.GetBytes(word + "\0");
 
+        /// <summary>The first n words (missing ones empty) as a NULL-ended array of C strings.</summary>
+        IntPtr[] KeyArray(string[] words, int n)
+        {
+            var ptrs = new IntPtr[n + 1];
+            for (int i = 0; i < n; i++)
+            {
+                byte[] k = Key(i < words.Length ? words[i] ?? "" : "");
+                ptrs[i] = Marshal.AllocHGlobal(k.Length);
+                Marshal.Copy(k, 0, ptrs[i], k.Length);
+            }
+            return ptrs;
+        }
+
+        static void FreeKeyArray(IntPtr[] ptrs)
+        {
+            foreach (var p in ptrs) if (p != IntPtr.Zero) Marshal.FreeHGlobal(p);
+        }
+
         public override List<Hit> Search(int method, string[] words, int max)
         {
             var hits = new List<Hit>();
@@ -169,15 +187,9 @@ namespace EBLib.Dict
                 case 2: r = Eb.eb_search_exactword(book, Key(words[0])); break;
                 case 3:
                 case 4:
-                    var ptrs = new IntPtr[Math.Min(words.Length, 5) + 1];
-                    for (int i = 0; i < ptrs.Length - 1; i++)
-                    {
-                        byte[] k = Key(words[i]);
-                        ptrs[i] = Marshal.AllocHGlobal(k.Length);
-                        Marshal.Copy(k, 0, ptrs[i], k.Length);
-                    }
+                    IntPtr[] ptrs = KeyArray(words, Math.Min(words.Length, 5));
                     r = method == 3 ? Eb.eb_search_cross(book, ptrs) : Eb.eb_search_keyword(book, ptrs);
-                    foreach (var p in ptrs) if (p != IntPtr.Zero) Marshal.FreeHGlobal(p);
+                    FreeKeyArray(ptrs);
                     break;
                 case 5: return FullTextIndex.Search(this, words[0], max);
                 default: return hits;
@@ -379,15 +391,9 @@ namespace EBLib.Dict
             int[] m = Multis();
             var hits = new List<Hit>();
             if (grp < 0 || grp >= m.Length) return hits;
-            var ptrs = new IntPtr[MultiItemCount(grp) + 1];
-            for (int i = 0; i < ptrs.Length - 1; i++)
-            {
-                byte[] k = Key(i < words.Length ? words[i] ?? "" : "");
-                ptrs[i] = Marshal.AllocHGlobal(k.Length);
-                Marshal.Copy(k, 0, ptrs[i], k.Length);
-            }
+            IntPtr[] ptrs = KeyArray(words, MultiItemCount(grp));
             int r = Eb.eb_search_multi(book, m[grp], ptrs);
-            foreach (var p in ptrs) if (p != IntPtr.Zero) Marshal.FreeHGlobal(p);
+            FreeKeyArray(ptrs);
             return r == Eb.EB_SUCCESS ? Hits(max) : hits;
         }
 

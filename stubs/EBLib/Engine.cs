@@ -33,7 +33,6 @@ namespace EBLib
         int histPos;
         readonly Dictionary<string, Dictionary<string, string>> profile = new Dictionary<string, Dictionary<string, string>>();
         IntPtr outBuf;
-        DateTime profileTime;
         public UserDictionaryFile Sql;
 
         /// <summary>The string as a zero-ended UTF-16 buffer that stays valid until the next call.</summary>
@@ -168,7 +167,6 @@ namespace EBLib
         {
             profile.Clear();
             string path = Path.Combine(Norm(DataPath), "profile.ini");
-            profileTime = File.Exists(path) ? File.GetLastWriteTimeUtc(path) : DateTime.MinValue;
             if (!File.Exists(path)) return;
             Dictionary<string, string> sec = null;
             foreach (string line in File.ReadAllLines(path, Encoding.GetEncoding("Shift_JIS")))
@@ -183,13 +181,8 @@ namespace EBLib
             }
         }
 
-        /// <summary>A value of the dictionary's profile section; the file is read again when it has changed.</summary>
-        public string ProfileValue(int d, string key)
-        {
-            string path = Path.Combine(Norm(DataPath), "profile.ini");
-            if ((File.Exists(path) ? File.GetLastWriteTimeUtc(path) : DateTime.MinValue) != profileTime) ReloadProfile();
-            return Valid(d) && profile.TryGetValue(Dicts[d].DirName, out var sec) && sec.TryGetValue(key, out string v) ? v : "";
-        }
+        public string ProfileValue(int d, string key) =>
+            Valid(d) && profile.TryGetValue(Dicts[d].DirName, out var sec) && sec.TryGetValue(key, out string v) ? v : "";
 
         // ---- search ----
 

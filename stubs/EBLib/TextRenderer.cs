@@ -16,27 +16,23 @@ namespace EBLib
 
         public static string ToHtml(EBDictionary d, byte[] raw, RenderContext ctx, bool heading)
         {
-            string s = d.TextEncoding.GetString(raw);
             var sb = new StringBuilder();
             var refs = new Stack<int>();
             var media = new Stack<int>();
             var mediaFiles = new Stack<string>();
             bool indentOpen = false, skipBr = false;
-            int i = 0;
-            while (i < s.Length)
+            var parts = Split(d, raw);
+            for (int i = 0; i < parts.Count; i++)
             {
-                int a = s.IndexOf('\x01', i);
-                string text = a < 0 ? s.Substring(i) : s.Substring(i, a - i);
-                if (text.Length > 0)
+                if (i % 2 == 0)
                 {
-                    sb.Append(Text(text, heading ? null : ctx.Highlight));
+                    if (parts[i].Length == 0) continue;
+                    sb.Append(Text(parts[i], heading ? null : ctx.Highlight));
                     skipBr = false;
+                    continue;
                 }
-                int b = a < 0 ? -1 : s.IndexOf('\x02', a);
-                if (b < 0) break;
-                string tag = s.Substring(a + 1, b - a - 1);
+                string tag = parts[i];
                 string[] f = tag.Split(':');
-                i = b + 1;
                 switch (f[0])
                 {
                     case "br":
