@@ -35,15 +35,29 @@ namespace EBLib.Gaiji
             {
                 string path = Path.Combine(dir, name + ".map");
                 if (!File.Exists(path)) continue;
-                foreach (string line in File.ReadAllLines(path, Encoding.ASCII))
-                {
-                    string[] f = line.Split('\t');
-                    if (f.Length >= 2 && f[0].Equals(key, StringComparison.OrdinalIgnoreCase) && f[1].StartsWith("u"))
-                        return char.ConvertFromUtf32(Convert.ToInt32(f[1].Substring(1), 16));
-                }
-                return null;
+                return Map(path).TryGetValue(key.ToLowerInvariant(), out string u) ? u : null;
             }
             return null;
+        }
+
+        static readonly Dictionary<string, Tuple<DateTime, Dictionary<string, string>>> maps =
+            new Dictionary<string, Tuple<DateTime, Dictionary<string, string>>>();
+
+        /// <summary>A .map file's entries (key → character), read again only when the file changes.</summary>
+        static Dictionary<string, string> Map(string path)
+        {
+            DateTime time = File.GetLastWriteTimeUtc(path);
+            if (maps.TryGetValue(path, out var m) && m.Item1 == time) return m.Item2;
+            var map = new Dictionary<string, string>();
+            foreach (string line in File.ReadAllLines(path, Encoding.ASCII))
+            {
+                string[] f = line.Split('\t');
+                string key = f[0].ToLowerInvariant();
+                if (f.Length >= 2 && f[1].StartsWith("u") && !map.ContainsKey(key))
+                    map[key] = char.ConvertFromUtf32(Convert.ToInt32(f[1].Substring(1), 16));
+            }
+            maps[path] = Tuple.Create(time, map);
+            return map;
         }
 
         static string Bitmap(EBDictionary d, bool wide, int code, string key, RenderContext ctx)
