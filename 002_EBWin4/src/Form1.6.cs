@@ -270,24 +270,30 @@ namespace EBWin4
         private void searchDone()
         {
             g_echoTimer.Stop();
-            if (m_pendingSearch != null)
-            {
-                string key = m_pendingSearch;
-                m_pendingSearch = null;
-                g_searchWorker.RunWorkerCompleted += RunPending;
-                void RunPending(object s, RunWorkerCompletedEventArgs e)
-                {
-                    g_searchWorker.RunWorkerCompleted -= RunPending;
-                    statusMessage.Text = "Searching : " + key;
-                    g_searchWorker.RunWorkerAsync(key);
-                }
-                return;
-            }
+            // A newer search was asked for: it runs when this one has ended (runPendingSearch).
+            if (m_pendingSearch != null) return;
+            // While a word is typed for incremental search, the box keeps the focus.
+            bool typing = m_IncrementalSearch == 1 && searchWord.Focused;
             showSearchResult();
             if (m_ListPane.Count() > 0)
             {
                 m_ListPane.SelectItem(0);
             }
+            if (typing)
+            {
+                searchWord.Focus();
+                searchWord.SelectionStart = searchWord.Text.Length;
+            }
+        }
+
+        /// <summary>Starts the search asked for while the last one ran.</summary>
+        private void runPendingSearch(object sender, RunWorkerCompletedEventArgs e)
+        {
+            if (m_pendingSearch == null) return;
+            string key = m_pendingSearch;
+            m_pendingSearch = null;
+            statusMessage.Text = "Searching : " + key;
+            g_searchWorker.RunWorkerAsync(key);
         }
 
         private void echoCallback(object sender, EventArgs e)

@@ -393,6 +393,7 @@ namespace EBWin4
 
             g_searchWorker = new BackgroundWorker();
             g_searchWorker.DoWork += new DoWorkEventHandler(DoSearchAsync);
+            g_searchWorker.RunWorkerCompleted += runPendingSearch;
             // TimeSpan counts in 100-nanosecond ticks: 200 * 10000 = 2,000,000 ticks = 200 ms.
             g_echoTimer.Interval = new TimeSpan(200 * 10000); // 200ms
             g_echoTimer.Tick += new EventHandler(this.echoCallback);

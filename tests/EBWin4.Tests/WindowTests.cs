@@ -83,8 +83,14 @@ namespace EBWin4.Tests
                 g.Search("stone");
                 Assert.Equal(new[] { "cherry" }, g.Rows);
                 g.Method("Incremental");
-                g.Get<ToolStripComboBox>("searchWord").Text = "dic";
-                g.WaitSearch();
+                var box = g.Get<ToolStripComboBox>("searchWord");
+                box.ComboBox.Focus();
+                foreach (string typed in new[] { "d", "di", "dic" })
+                {
+                    box.Text = typed;
+                    g.WaitSearch();
+                    Assert.True(box.Focused, "the typing left the search box");
+                }
                 Assert.Equal(new[] { "dictionary" }, g.Rows);
                 g.Get<ToolStripComboBox>("dictionarySelector").SelectedIndex = 0;
                 g.WaitSearch();
