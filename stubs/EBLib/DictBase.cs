@@ -56,6 +56,8 @@ namespace EBLib.Dict
         public string Title = "";
         public string DirName = "";
         public int Type = DictType.T_DEFAULT;
+        /// <summary>True once the engine's search is stopped; a long scan checks it as it goes.</summary>
+        public Func<bool> Stopped = () => false;
 
         public string BookPath => Path.GetDirectoryName(Catalog);
 

@@ -228,6 +228,7 @@ namespace EBLib
 
         List<Hit> Find(DictBase d, int method, string word, int max)
         {
+            d.Stopped = () => Stopped;
             if (method == 6)
             {
                 var exact = Find(d, 2, word, max);

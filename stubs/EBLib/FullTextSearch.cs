@@ -109,7 +109,7 @@ namespace EBLib
                     string[] head = (r.ReadLine() ?? "").Split('\t');
                     int flags = head.Length > 1 && head[0] == Magic ? int.Parse(head[1]) : 2;
                     string key = Normalize(word, flags);
-                    for (string line; hits.Count < max && key.Length > 0 && (line = r.ReadLine()) != null;)
+                    for (string line; hits.Count < max && key.Length > 0 && !d.Stopped() && (line = r.ReadLine()) != null;)
                     {
                         string[] f = line.Split(new[] { '\t' }, 4);
                         if (f.Length == 4 && f[3].Contains(key))
@@ -120,7 +120,7 @@ namespace EBLib
             }
             string k = Normalize(word, 2);
             if (k.Length == 0) return hits;
-            foreach (var e in d.Entries(page => hits.Count < max))
+            foreach (var e in d.Entries(page => hits.Count < max && !d.Stopped()))
                 if (Normalize(e.Text, 2).Contains(k)) hits.Add(e);
             return hits;
         }

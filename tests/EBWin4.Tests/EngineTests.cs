@@ -184,6 +184,27 @@ namespace EBWin4.Tests
         }
 
         [Fact]
+        public void StopEndsAFullTextScanWithWhatItFound()
+        {
+            string book = TestBook.Copy(TestBook.Catalog);
+            var d = Open(out _, book);
+            d.SelectSearchMethod(5);
+            // An index that takes seconds to read, with a hit at each end.
+            using (var w = new StreamWriter(Path.Combine(Path.GetDirectoryName(book), "testbook.fts")))
+            {
+                w.WriteLine("EBFTS\t2\n1\t0\tfirst\tneedle");
+                for (int i = 0; i < 5000000; i++) w.WriteLine("1\t0\tx\thay");
+                w.WriteLine("1\t0\tlast\tneedle");
+            }
+            var search = new System.Threading.Thread(() => d.SearchWord("needle"));
+            search.Start();
+            System.Threading.Thread.Sleep(200);
+            d.Stop();
+            Assert.True(search.Join(1000), "the scan went on after Stop");
+            Assert.Equal(new[] { "first" }, TestBook.Titles(d));
+        }
+
+        [Fact]
         public void PlainFormatsAreListedWithNoHits()
         {
             var d = Open(out string data, TestBook.Catalog);
