@@ -268,9 +268,13 @@ namespace EBLib.Dict
         {
             byte[] b = Read(page, offs, false, ctx.Continuous, out Eb.Position end, out bool eof);
             if (b == null) return null;
+            string html = TextRenderer.ToHtml(this, b, ctx, false);
+            int body = html.IndexOf("<br/>\n");
+            body = body < 0 ? 0 : body + "<br/>\n".Length;
             return new RenderResult
             {
-                Html = "<div>" + TextRenderer.ToHtml(this, b, ctx, false) + (eof ? "<!-- EOF -->" : "") + "</div>",
+                // The first line (the heading) stands before the body's div.
+                Html = html.Substring(0, body) + "<div>" + html.Substring(body) + (eof ? "<!-- EOF -->" : "") + "</div>",
                 EndPage = (uint)end.Page, EndOffs = end.Offset, Eof = eof
             };
         }

@@ -20,15 +20,14 @@ namespace EBLib
             var refs = new Stack<int>();
             var media = new Stack<int>();
             var mediaFiles = new Stack<string>();
-            bool indentOpen = false, skipBr = false;
+            bool indentOpen = false, keyword = false;
             var parts = Split(d, raw);
             for (int i = 0; i < parts.Count; i++)
             {
                 if (i % 2 == 0)
                 {
                     if (parts[i].Length == 0) continue;
-                    sb.Append(Text(parts[i], heading ? null : ctx.Highlight));
-                    skipBr = false;
+                    sb.Append(Text(parts[i], heading || keyword ? null : ctx.Highlight));
                     continue;
                 }
                 string tag = parts[i];
@@ -36,8 +35,7 @@ namespace EBLib
                 switch (f[0])
                 {
                     case "br":
-                        if (!heading) sb.Append(skipBr ? "\n" : "<br/>\n");
-                        skipBr = false;
+                        if (!heading) sb.Append("<br/>\n");
                         break;
                     case "hr":
                         if (indentOpen) sb.Append("</div>");
@@ -52,11 +50,10 @@ namespace EBLib
                         if (indentOpen) sb.Append("<div class=\"i" + Math.Min(n, 10) + "\">");
                         break;
                     case "kw":
-                        if (!heading) sb.Append("<div class=\"head\">");
-                        break;
                     case "/kw":
-                        if (!heading) sb.Append("</div>");
-                        skipBr = !heading;
+                        // The keyword is the entry's first line as plain text: the window takes
+                        // what stands before the first <br/> as the entry's title.
+                        keyword = f[0] == "kw";
                         break;
                     case "ref":
                         refs.Push(sb.Length);

@@ -110,8 +110,8 @@ namespace EBWin4.Tests
             d.SearchWord("apple");
             d.SelectItem(0);
             string text = d.GetText();
-            Assert.StartsWith("<div><div class=\"head\"><span class=\"key\">apple</span></div>", text);
-            Assert.Contains("<br/>", text);
+            // The heading stands alone before the first line break: the window's bookmark title.
+            Assert.StartsWith("apple<br/>\n<div>A round fruit of the <span class=\"key\">apple</span> tree.", text);
             var m = Regex.Match(text, "<a href=\"javascript:void\\(0\\)\" onclick=\"window.external.notify\\('jumpPage,([0-9A-F]{8}):([0-9A-F]{4}):(\\d{3})'\\)\">application</a>");
             Assert.True(m.Success, text);
             Assert.Equal("001", m.Groups[3].Value);

@@ -30,8 +30,8 @@ namespace EBWin4.Tests
                 g.Search("apple");
                 var marks = g.Get<ListPane>("m_BookMarkPane");
                 g.Get<ToolStripSplitButton>("bookmarkToolStripSplitButton").PerformButtonClick();
-                Assert.Equal(2, marks.Count());
-                Assert.StartsWith("banana", Rows(marks)[0]);
+                Assert.Equal(new[] { "banana", "cherry" }, marks.GetListView().Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text));
+                Assert.Contains("\tbanana\t", File.ReadAllText(Path.Combine(data, "bookmark.dat")));
                 marks.SelectItem(1);
                 Assert.StartsWith("cherry\nA small red fruit", g.DocText);
                 var recent = g.Get<ListPane>("m_RecentPane");
