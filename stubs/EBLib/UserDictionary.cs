@@ -227,7 +227,9 @@ namespace EBLib.Dict
             {
                 case 0: body = TextRenderer.Escape(body).Replace("\r\n", "\n").Replace("\n", "<br/>\n"); break;
                 case 3: body = Dsl.ToHtml(body); break;
-                case 4: body = Dsl.ToHtml(ReadRange(body)); break;
+                // An imported entry is a range of the .dsl; an item added or edited in the window
+                // holds its own text.
+                case 4: body = Dsl.ToHtml(System.Text.RegularExpressions.Regex.IsMatch(body, @"^\s*\[\d+:\d+\]\s*$") ? ReadRange(body) : body); break;
             }
             return new RenderResult
             {

@@ -232,10 +232,12 @@ namespace EBWin4.Tests
         [Fact]
         public void UserDictionaryItemsAreAddedEditedAndDeleted()
         {
+            // A DSL import: its entries are ranges of the .dsl, an added item holds its own text.
             string data = TestBook.NewHome();
-            string ebd = Path.Combine(data, "mine.ebd");
+            string dsl = Path.Combine(data, "mine.dsl"), ebd = dsl + ".ebd";
+            File.WriteAllText(dsl, "#NAME \"Mine\"\r\n\r\nlime\r\n\t[b]lime[/b] a sour fruit\r\n", Encoding.Unicode);
             var setup = TestBook.Group(data, "EBPOCKET.GRP");
-            setup.CreateUserDictionary(ebd, "MINE", "", "", "", "", "", "", "", "", "", "", 1, 0);
+            new EBDictUtilLib.DSLHelper(setup).ImportFromDSLText(dsl, ebd, "utf-16", "Mine", 1, 4);
             setup.AddCatalog(ebd);
             setup.SaveGroup("EBPOCKET.GRP");
             using (var g = Gui.Restart(data))
@@ -262,6 +264,8 @@ namespace EBWin4.Tests
                 Gui.AnswerMessageBox(() => g.Get<ToolStripMenuItem>("deleteContextItemToolStripMenuItem").PerformClick(), DialogResult.OK);
                 g.Search("kiwi");
                 Assert.Empty(g.Rows);
+                g.Search("lime");
+                Assert.StartsWith("lime\nlime a sour fruit", g.DocText);
             }
         }
     
