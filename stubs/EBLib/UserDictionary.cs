@@ -314,9 +314,9 @@ namespace EBLib.Dict
                     string target = end < 0 ? s.Substring(i) : s.Substring(i, end - i);
                     i = end < 0 ? s.Length : end + name.Length + 3;
                     string ext = Path.GetExtension(target).ToLowerInvariant();
-                    if (name == "ref") sb.Append("<A HREF=\"#" + TextRenderer.Escape(target) + "\">" + TextRenderer.Escape(target) + "</A>");
+                    if (name == "ref") sb.Append("<A HREF=\"#" + TextRenderer.Escape(target) + "\">" + TextRenderer.Escape(target) + "</a>");
                     else if (Array.IndexOf(Images, ext) >= 0) sb.Append("<IMG SRC=\"" + TextRenderer.Escape(target) + "\">");
-                    else sb.Append("<A HREF=\"" + TextRenderer.Escape(target) + "\">" + TextRenderer.Escape(target) + "</A>");
+                    else sb.Append("<A HREF=\"" + TextRenderer.Escape(target) + "\">" + TextRenderer.Escape(target) + "</a>");
                     continue;
                 }
                 switch (name)

@@ -145,15 +145,16 @@ namespace EBWin4.Tests
         {
             string data = TestBook.NewHome();
             string dsl = Path.Combine(data, "words.dsl");
-            File.WriteAllText(dsl, "#NAME \"Words\"\r\n\r\nkiwi\r\n\t[b]kiwi[/b] a green fruit\r\n", Encoding.Unicode);
+            File.WriteAllText(dsl, "#NAME \"Words\"\r\n\r\nkiwi\r\n\t[b]kiwi[/b] a green fruit, see [ref]lime[/ref]\r\n", Encoding.Unicode);
             var d = TestBook.Group(data, "EBPOCKET.GRP");
             new EBDictUtilLib.DSLHelper(d).ImportFromDSLText(dsl, Path.Combine(data, "words.dsl.ebd"), "utf-16", "Words", 1, 4);
             d.AddCatalog(Path.Combine(data, "words.dsl.ebd"));
             d.SaveGroup("EBPOCKET.GRP");
             string o = Cli("kiwi");
             Assert.Contains("[Words]", o);
-            Assert.Contains("kiwi a green fruit", o);
+            Assert.Contains("kiwi a green fruit, see lime", o);
             Assert.Contains("count : 1", o);
+            Assert.Contains("a green fruit, see lime<br/>", Cli("/O=h", "kiwi"));
         }
 
         [Fact]

@@ -62,7 +62,7 @@ namespace EBWin4.Tests
             d.SelectItem(0);
             string text = d.GetText();
             Assert.Contains("<div class=\"i2\"><b>apple</b> <i>n.</i></div>", text);
-            Assert.Contains("See <A HREF=\"#pear\">pear</A>.", text);
+            Assert.Contains("See <A HREF=\"#pear\">pear</a>.", text);
             Assert.DoesNotContain("plum", text);
             d.SelectSearchMethod(0);
             d.SearchWord("pl");
