@@ -297,7 +297,7 @@ namespace EBWin4
 		    else if (strArg.Substring(0,11).CompareTo("moviePlayer")==0)
 		    {
                 stopSound();
-                string fileName = strArg.Substring(19,strArg.Length-19).Replace("/", "\\").Trim();
+                string fileName = strArg.Substring(19,strArg.Length-19).Replace('/', Path.DirectorySeparatorChar).Trim();
                 if (String.IsNullOrEmpty(Path.GetExtension(fileName)))
                 {
                     if (File.Exists(fileName + ".mp4"))
@@ -342,7 +342,7 @@ namespace EBWin4
 		    }
 		    else if (strArg.Substring(0,11).CompareTo("mediaPlayer")==0)
 		    {
-                string fileName = strArg.Substring(19,strArg.Length-19).Replace("/", "\\");
+                string fileName = strArg.Substring(19,strArg.Length-19).Replace('/', Path.DirectorySeparatorChar);
                 stopSound();
                 if (m_useWMP)
                 {

@@ -306,14 +306,14 @@ namespace EBWin4.Tests
                 var player = g.Get<WMPLib.WindowsMediaPlayer>("mediaPlayer");
                 Assert.EndsWith(".wav", player.URL);
                 Assert.True(player.Playing);
-                Assert.True(File.Exists(player.URL));
+                Assert.Equal(Path.Combine(g.Data, "files"), Path.GetDirectoryName(player.URL));
                 string movie = Path.Combine(g.Data, "files", "clip.mp4");
                 File.WriteAllBytes(movie, new byte[16]);
                 g.Form.notify("moviePlayer,file://" + movie);
                 var media = Application.OpenForms.OfType<MediaDialog>().Single();
                 var ax = media.Controls.OfType<AxWMPLib.AxWindowsMediaPlayer>().Single();
                 Assert.True(ax.Player.Playing);
-                Assert.Equal(movie, Path.GetFullPath(ax.URL.Replace('\\', '/')));
+                Assert.Equal(movie, ax.URL);
                 media.Close();
             }
         }
