@@ -16,6 +16,8 @@ namespace EBWin4
         public HexDialog(Dictionary pDictionary, int dictNumber, int topblk)
         {
             InitializeComponent();
+            // Mono sizes the hosted box to its text (one pixel wide) and not to the designer's width.
+            blkTextBox.TextBox.MinimumSize = new System.Drawing.Size(60, 0);
             mDictionary = pDictionary;
             m_dictNumber = dictNumber;
             m_topblk = topblk;
@@ -25,6 +27,8 @@ namespace EBWin4
 
         private void showDump(string bookinfo)
         {
+            // Mono's TextBox throws when its text is replaced while some of it is selected.
+            textBox1.Select(0, 0);
             if (bookinfo != null && bookinfo.Length > 0)
             {
                 textBox1.Text = bookinfo;

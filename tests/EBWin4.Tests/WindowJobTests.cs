@@ -293,9 +293,14 @@ namespace EBWin4.Tests
                     var text = (TextBox)d.Controls["textBox1"];
                     string first = text.Text;
                     Assert.Matches("^0000000[0-9A-F]:0000 ", first);
-                    var next = (ToolStripButton)((ToolStrip)d.Controls["toolStrip1"]).Items["nextButton"];
-                    next.PerformClick();
+                    var tools = (ToolStrip)d.Controls["toolStrip1"];
+                    var box = (ToolStripTextBox)tools.Items["blkTextBox"];
+                    Assert.True(box.TextBox.Width >= 60, "the block box is too narrow to show its number");
+                    text.Focus();
+                    text.SelectAll();
+                    ((ToolStripButton)tools.Items["nextButton"]).PerformClick();
                     Assert.NotEqual(first, text.Text);
+                    Assert.Equal(first.Substring(0, 8), (int.Parse(box.Text) - 1).ToString("X8"));
                     d.Close();
                 });
                 g.ClickLink("picture");
