@@ -1008,7 +1008,7 @@ namespace EBWin4
             // replaces m_DocPane.
             if (m_multiTab == true)
             {
-                String name = mDictionary.GetDictionaryName(m_dictNumber);
+                String name = GetTabName(m_dictNumber);
                 m_DocPane = (DocPane)FindDocument(name);
             }
             if (m_DocPane != null)
@@ -1029,7 +1029,7 @@ namespace EBWin4
             // replaces m_DocPane.
             if (m_multiTab == true)
             {
-                String name = mDictionary.GetDictionaryName(m_dictNumber);
+                String name = GetTabName(m_dictNumber);
                 m_DocPane = (DocPane)FindDocument(name);
             }
             if (m_DocPane != null)

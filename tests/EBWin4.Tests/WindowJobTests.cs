@@ -439,12 +439,21 @@ namespace EBWin4.Tests
         {
             using (var g = new Gui(TestBook.Catalog))
             {
+                // The document's tab then bears the short name, not the dictionary's.
+                Gui.Modal<DictionaryDialogBox>(() => g.Get<ToolStripMenuItem>("editDictionariesToolStripMenuItem").PerformClick(), dlg =>
+                {
+                    dlg.dictList.SelectedIndex = 0;
+                    dlg.shortNameTextBox.Text = "TB";
+                    ((Button)dlg.Controls["Set"]).PerformClick();
+                    dlg.DialogResult = DialogResult.OK;
+                });
                 g.Search("apple");
                 Gui.Modal<PrintPreviewDialog>(() => g.Get<ToolStripMenuItem>("printPreviewToolStripMenuItem").PerformClick(), d =>
                 {
                     Gui.Pump(() => d.PrintPreviewControl.Document != null);
                     d.Close();
                 });
+                Assert.Equal("TB", g.Doc.TabText);
                 int pages = 0;
                 Gui.Modal(() => g.Get<ToolStripMenuItem>("printToolStripMenuItem").PerformClick(), f => f.GetType().FullName.Contains("CommonDialog"), f =>
                 {
