@@ -41,7 +41,7 @@ namespace EBWin4
         }
     }
 
-    /// <summary>Raises DrawClipBoard when the clipboard text changes (checked twice a second).</summary>
+    /// <summary>Raises DrawClipBoard when new clipboard text is read (checked twice a second).</summary>
     public class ClipBoardWatcher : IDisposable
     {
         readonly Timer timer = new Timer { Interval = 500 };
@@ -55,7 +55,7 @@ namespace EBWin4
             timer.Tick += (s, e) =>
             {
                 string now = Read();
-                if (now == last) return;
+                if (now == null || now == last) return;
                 last = now;
                 DrawClipBoard?.Invoke(this, EventArgs.Empty);
             };
