@@ -6,6 +6,7 @@ using EBWin4.Properties;
 using EBLibCLR;
 using AxWMPLib;
 using ICSharpCode.SharpZipLib.Zip;
+using Microsoft.Web.WebView2.Core;
 using System.Runtime.InteropServices.Expando;
 using System.Text.RegularExpressions;
 using System.Runtime.InteropServices;

@@ -14,6 +14,7 @@ using EBLib;
 using EBLib.Gaiji;
 using EBLib.Dict;
 using EBLib.EBInfo;
+using Microsoft.Web.WebView2.Core;
 
 namespace EBWin4
 {

@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using System.Windows.Threading;
 using EBDictUtilLib;
 using EBLibCLR;
+using Microsoft.Web.WebView2.Core;
 using WeifenLuo.WinFormsUI.Docking;
 
 namespace EBWin4

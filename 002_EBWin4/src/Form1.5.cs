@@ -3,6 +3,7 @@ using System.Runtime.InteropServices;
 using EBLibCLR;
 using WeifenLuo.WinFormsUI.Docking;
 using EBWin4.Properties;
+using Microsoft.Web.WebView2.WinForms;
 using System.Text.Json;
 using System.Net.NetworkInformation;
 using System.Media;
