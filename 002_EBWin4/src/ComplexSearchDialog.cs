@@ -138,15 +138,16 @@ namespace EBWin4
         private void candidateButton_Click(object sender, EventArgs e)
         {
             string text = ((Button)sender).Name;
-            // Reads one character at offset 2 and one at offset 4, so this matches the name from
-            // prepareDialog only while both indexes are single digits.
-            int num = int.Parse(text.Substring(2, 1));
-            int num2 = int.Parse(text.Substring(4, 1));
+            // Splits the name after "bt" at its '_', so indexes of any length are read back.
+            string[] array = text.Substring(2).Split('_');
+            int num = int.Parse(array[0]);
+            int num2 = int.Parse(array[1]);
             m_curGrp = num;
             m_curGrpItem = num2;
             string text2 = m_menuString[num, num2];
             if (text2 != null)
             {
+                ((Button)sender).ContextMenu?.Dispose();
                 ContextMenu contextMenu = new ContextMenu();
                 // The menu is rebuilt from the markup on every click, with no htmlString, so
                 // top-level items have no Tag.
@@ -323,28 +324,28 @@ namespace EBWin4
                     } 
                     else
                     {
-                        if (source.Substring(i, 4) == "&lt;")
+                        if (string.CompareOrdinal(source, i, "&lt;", 0, 4) == 0)
                         {
                             stringBuilder.Append("<");
                             i += 3;
                             continue;
                         }
 
-                        if (source.Substring(i, 4) == "&gt;")
+                        if (string.CompareOrdinal(source, i, "&gt;", 0, 4) == 0)
                         {
                             stringBuilder.Append(">");
                             i += 3;
                             continue;
                         }
 
-                        if (source.Substring(i, 5) == "&amp;")
+                        if (string.CompareOrdinal(source, i, "&amp;", 0, 5) == 0)
                         {
                             stringBuilder.Append("&");
                             i += 4;
                             continue;
                         }
 
-                        if (source.Substring(i, 2) == "&#")
+                        if (string.CompareOrdinal(source, i, "&#", 0, 2) == 0)
                         {
                             int num2 = source.Substring(i + 2).IndexOf(';');
                             string text = char.ConvertFromUtf32(int.Parse(source.Substring(i + 2, num2)));

@@ -211,17 +211,21 @@ namespace EBWin4
                         }
                         if( n == selectedItem )
                         {
+                            Encoding encoding = null;
                             if( dict.encode.CompareTo("sjis") == 0 )
                             {
-                                // The converted string is put through Uri.EscapeUriString below,
-                                // so the chosen encoding affects the final URL.
+                                // The word is percent-encoded from the bytes of the chosen
+                                // encoding; Uri.EscapeUriString would encode it as UTF-8.
                                 WebwordString = ToShiftJis( WebwordString );
+                                encoding = Encoding.GetEncoding( "Shift_JIS" );
                             }
                             else if( dict.encode.CompareTo("euc") == 0 )
                             {
                                 WebwordString = ToEUC( WebwordString );
+                                encoding = Encoding.GetEncoding( "EUC-JP" );
                             }
-                            string url = Uri.EscapeUriString( dict.pre + WebwordString + dict.post );
+                            string url = encoding == null ? Uri.EscapeUriString( dict.pre + WebwordString + dict.post )
+                                : Uri.EscapeUriString( dict.pre ) + System.Web.HttpUtility.UrlEncode( WebwordString, encoding ) + Uri.EscapeUriString( dict.post );
                             NavigateWebPage(dict.title, url);
                             break;
                         }
@@ -546,7 +550,7 @@ namespace EBWin4
                         // dictionary 7 uses "files\007\".
                         files = m_strDataPath.Replace('/', '\\') + "\\" + "files\\" + string.Format("{0:D3}", dictNo) + "\\";
 
-                        ZipFile zf = new ZipFile(zipPath);
+                        using ZipFile zf = new ZipFile(zipPath);
 
                         Regex pattern = new Regex("<IMG SRC=\"(.+?)\"", RegexOptions.None);
                         var matchCollection = pattern.Matches(htmlString);
@@ -786,8 +790,8 @@ namespace EBWin4
                 // サブフォルダがあるかもしれないので作っとく
                 System.IO.Directory.CreateDirectory(extractSubDir);
 
-                System.IO.Stream stream = zf.GetInputStream(zipEntry);
-                System.IO.FileStream fileStream = new System.IO.FileStream(fileName, System.IO.FileMode.Create, System.IO.FileAccess.Write);
+                using System.IO.Stream stream = zf.GetInputStream(zipEntry);
+                using System.IO.FileStream fileStream = new System.IO.FileStream(fileName, System.IO.FileMode.Create, System.IO.FileAccess.Write);
 
                 byte[] buffer = new byte[2048];
                 int size;
@@ -913,7 +917,6 @@ namespace EBWin4
                 item.ToolTipText = name;
                 item.Name = (i+1).ToString();
                 item.Click += new EventHandler(dictionaryButton_Clicked);
-                item.Dispose();
                 toolStrip2.Items.Add( item );
             }
 

@@ -897,7 +897,6 @@ namespace EBWin4
                 {
                     toolStripMenuItem.Checked = true;
                 }
-                toolStripMenuItem.Dispose();
                 dictionaryToolStripMenuItem.DropDownItems.Add(toolStripMenuItem);
             }
         }

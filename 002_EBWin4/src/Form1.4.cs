@@ -1065,8 +1065,6 @@ namespace EBWin4
                     tool.Checked = true;
                 }
 
-                tool.Dispose();
-
                 groupToolStripMenuItem.DropDownItems.Add(tool);
             }
         }

@@ -423,15 +423,14 @@ namespace EBWin4
             WriteRegistryValue(@"Software\Microsoft\Internet Explorer\Main\FeatureControl\FEATURE_BROWSER_EMULATION", "ebwin4.exe", 11000);
         }
         /// <summary>
-        /// Sets a value under HKEY_CURRENT_USER and does nothing if the key is missing. The first
-        /// attempt swallows any exception. The second attempt repeats the same write without a
-        /// handler, so an error there reaches the caller.
+        /// Sets a value under HKEY_CURRENT_USER and does nothing if the key is missing. The write
+        /// is tried twice, and each attempt swallows any exception.
         /// </summary>
         public static void WriteRegistryValue(string keyPath, string valueName, object valueData)
         {
             try
             {
-                RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(keyPath, true);
+                using RegistryKey registryKey = Registry.CurrentUser.OpenSubKey(keyPath, true);
                 if (registryKey != null)
                 {
                     registryKey.SetValue(valueName, valueData);
@@ -442,10 +441,17 @@ namespace EBWin4
                 
             }
 
-            RegistryKey registryKey2 = Registry.CurrentUser.OpenSubKey(keyPath, true);
-            if (registryKey2 != null)
+            try
             {
-                registryKey2.SetValue(valueName, valueData);
+                using RegistryKey registryKey2 = Registry.CurrentUser.OpenSubKey(keyPath, true);
+                if (registryKey2 != null)
+                {
+                    registryKey2.SetValue(valueName, valueData);
+                }
+            }
+            catch (Exception)
+            {
+
             }
 
             return;
@@ -637,8 +643,12 @@ namespace EBWin4
                     }
                     else if (argu.CompareTo("C=") == 0)
                     {
-                        // int.Parse throws on a value that is not a number.
-                        m_SearchAllDict = int.Parse(cmd.Substring(3));
+                        // A value that is not a number is ignored.
+                        int temp = 0;
+                        if (int.TryParse(cmd.Substring(3), out temp))
+                        {
+                            m_SearchAllDict = temp;
+                        }
                     }
                     else if (argu.CompareTo("M=") == 0)
                     {

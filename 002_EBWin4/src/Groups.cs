@@ -73,7 +73,7 @@ namespace EBWin4
 
 			// The file is overwritten. A tab inside a filename or title would split into other
 			// fields when Load reads it back.
-			StreamWriter sw = new StreamWriter(path, false, Encoding.UTF8);
+			using StreamWriter sw = new StreamWriter(path, false, Encoding.UTF8);
 			for (int i = 0; i < groupItems.Count; i++)
 			{
 				GroupItem gi = GetGroupItem(i);

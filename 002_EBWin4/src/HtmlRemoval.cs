@@ -51,19 +51,20 @@ namespace EBWin4
 
             foreach (string inx in items)
             {
-                if (inx.Substring(0, 4).CompareTo("<img") == 0)
+                if (inx.StartsWith("<img", StringComparison.Ordinal))
                 {
                     continue;
                 }
-                if (inx.Substring(0, 7).CompareTo("height=") == 0)
+                // The value is read without its quotes or a closing "/>" of the tag.
+                if (inx.StartsWith("height=", StringComparison.Ordinal))
                 {
-                    int height = int.Parse(inx.Substring(8, inx.Length - 9));
+                    int.TryParse(inx.Substring(7).Trim('"', '/', '>'), out int height);
                 }
-                else if (inx.Substring(0, 6).CompareTo("width=") == 0)
+                else if (inx.StartsWith("width=", StringComparison.Ordinal))
                 {
-                    int width = int.Parse(inx.Substring(7, inx.Length - 8));
+                    int.TryParse(inx.Substring(6).Trim('"', '/', '>'), out int width);
                 }
-                else if (inx.Substring(0, 4).CompareTo("src=") == 0)
+                else if (inx.StartsWith("src=", StringComparison.Ordinal))
                 {
                     fname = inx.Substring(12, inx.Length - 15);
                 }

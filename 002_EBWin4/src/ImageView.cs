@@ -37,7 +37,11 @@ namespace EBWin4
 
         private void copyToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            Clipboard.SetImage(pictureBox1.Image);
+            // Nothing is copied while there is no image (no path, or not loaded yet).
+            if (pictureBox1.Image != null)
+            {
+                Clipboard.SetImage(pictureBox1.Image);
+            }
         }
     }
 }

@@ -30,9 +30,9 @@ namespace EBWin4
                     return;
                 }
             }
-            StreamWriter output = new StreamWriter(ofpath, false, Encoding.ASCII);
+            using StreamWriter output = new StreamWriter(ofpath, false, Encoding.ASCII);
 
-            FileStream input = new FileStream(lvUniPath, FileMode.Open, FileAccess.Read);
+            using FileStream input = new FileStream(lvUniPath, FileMode.Open, FileAccess.Read);
             int length = (int)input.Length, size;
             byte[] bytes = new byte[256];
 

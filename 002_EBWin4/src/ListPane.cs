@@ -217,10 +217,10 @@ namespace EBWin4
 					// as it is.
 					if (c == '&')
 					{
-						if (s.Substring(j, 4) == "&lt;") { bld.Append('<'); j += 3; continue; }
-						if (s.Substring(j, 4) == "&gt;") { bld.Append('>'); j += 3; continue; }
-						if (s.Substring(j, 5) == "&amp;") { bld.Append('&'); j += 4; continue; }
-						if (s.Substring(j, 2) == "&#")
+						if (string.CompareOrdinal(s, j, "&lt;", 0, 4) == 0) { bld.Append('<'); j += 3; continue; }
+						if (string.CompareOrdinal(s, j, "&gt;", 0, 4) == 0) { bld.Append('>'); j += 3; continue; }
+						if (string.CompareOrdinal(s, j, "&amp;", 0, 5) == 0) { bld.Append('&'); j += 4; continue; }
+						if (string.CompareOrdinal(s, j, "&#", 0, 2) == 0)
 						{
 							int end = s.Substring(j + 2).IndexOf(';');
 							string utf32 = System.Char.ConvertFromUtf32(
@@ -364,25 +364,25 @@ namespace EBWin4
 				{
 					if (c == '&')//	HTMLと同じように'&'で始まる場合記号もしくは文字番号
 					{
-						if (drawString.Substring(i, 4) == "&lt;")
+						if (string.CompareOrdinal(drawString, i, "&lt;", 0, 4) == 0)
 						{
 							bld.Append('<');	//文字参照の部分は置き換えて出力する
 							i += 3;
 							continue;
 						}
-						if (drawString.Substring(i, 4) == "&gt;")
+						if (string.CompareOrdinal(drawString, i, "&gt;", 0, 4) == 0)
 						{
 							bld.Append('>');	//文字参照の部分は置き換えて出力する
 							i += 3;
 							continue;
 						}
-						if (drawString.Substring(i, 5) == "&amp;")
+						if (string.CompareOrdinal(drawString, i, "&amp;", 0, 5) == 0)
 						{
 							bld.Append('&');	//文字参照の部分は置き換えて出力する
 							i += 4;
 							continue;
 						}
-						if (drawString.Substring(i, 2) == "&#")
+						if (string.CompareOrdinal(drawString, i, "&#", 0, 2) == 0)
 						{
 							int end = drawString.Substring(i + 2).IndexOf(';');
 							string utf32 = System.Char.ConvertFromUtf32(

@@ -65,7 +65,7 @@ namespace EBWin4
         /// </summary>
         public void Save(string path)
         {
-            StreamWriter sw = new StreamWriter(path, false, Encoding.UTF8);
+            using StreamWriter sw = new StreamWriter(path, false, Encoding.UTF8);
             for (int i = 0; i < groupItems.Count; i++)
             {
                 GroupItem item = GetGroupItem(i);

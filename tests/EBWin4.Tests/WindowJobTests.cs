@@ -113,6 +113,7 @@ namespace EBWin4.Tests
                 {
                     d.grid.Rows.Add("Example", "http://dictionary.invalid/search?q=", "&x=1", "utf8", true);
                     d.grid.Rows.Add("Off", "http://off.invalid/", "", "utf8", false);
+                    d.grid.Rows.Add("Q&A", "http://sjis.invalid/?q=", "", "sjis", true);
                     d.DialogResult = DialogResult.OK;
                 });
                 Assert.Contains("Example\thttp://dictionary.invalid/search?q=\t&x=1\tutf8\t1", File.ReadAllText(Path.Combine(g.Data, "engines.dat")));
@@ -121,17 +122,22 @@ namespace EBWin4.Tests
                     d.grid.Rows.Add("Dropped", "http://x.invalid/", "", "utf8", true);
                     d.DialogResult = DialogResult.Cancel;
                 });
-                Assert.Equal(2, g.Get<WebDictionary>("m_webDictionary").Count());
+                Assert.Equal(3, g.Get<WebDictionary>("m_webDictionary").Count());
                 g.Get<ToolStripComboBox>("searchWord").Text = "りんご";
                 g.Get<ToolStripSplitButton>("webToolStripSplitButton").PerformButtonClick();
-                Assert.Equal(new[] { "Example" }, Rows(g.List));
+                Assert.Equal(new[] { "Example", "Q&A" }, Rows(g.List));
+                Gui.Pump(() => true);
+                g.Get<ToolStripMenuItem>("copyListToolStripMenuItem").PerformClick();
+                Assert.Equal("Web\tExample\nWeb\tQ&A\n", Clipboard.GetText());
                 g.List.SelectItem(0);
                 var web = g.Dock.Documents.OfType<WebPane2>().Single();
                 Assert.Equal("Example", web.TabText);
                 Assert.Equal("http://dictionary.invalid/search?q=%E3%82%8A%E3%82%93%E3%81%94&x=1", web.Url);
                 Assert.Contains(web.Url, web.Browser.Text);
+                g.List.SelectItem(1);
+                Assert.Equal("http://sjis.invalid/?q=%82%e8%82%f1%82%b2", g.Dock.Documents.OfType<WebPane2>().Single(w => w.TabText == "Q&A").Url);
                 g.Method("Web");
-                Assert.Equal(new[] { "Example" }, Rows(g.List));
+                Assert.Equal(new[] { "Example", "Q&A" }, Rows(g.List));
             }
         }
     
@@ -306,6 +312,10 @@ namespace EBWin4.Tests
                 g.ClickLink("picture");
                 var view = Application.OpenForms.OfType<ImageView>().Single();
                 Gui.Pump(() => view.Text == "4Wx2H");
+                view.Close();
+                g.Form.notify("image,file://");
+                view = Application.OpenForms.OfType<ImageView>().Single();
+                ((ToolStripMenuItem)view.MainMenuStrip.Items[0]).DropDownItems[0].PerformClick();
                 view.Close();
                 g.ClickLink("sound");
                 var player = g.Get<WMPLib.WindowsMediaPlayer>("mediaPlayer");

@@ -107,11 +107,13 @@ namespace EBWin4.Tests
                 TestBook.Group(g.Data, "EBPOCKET1.GRP", TestBook.Catalog2);
                 var buttons = g.Get<ToolStrip>("toolStrip2");
                 Assert.Equal(new[] { "All", "テスト", "第二辞" }, buttons.Items.Cast<ToolStripItem>().Select(i => i.Text).ToArray());
+                Assert.DoesNotContain(buttons.Items.Cast<ToolStripItem>(), i => i.IsDisposed);
                 buttons.Items[2].PerformClick();
                 Assert.Equal("第二辞書 - EBWin", g.Form.Text);
                 Assert.Equal(2, g.Get<ToolStripComboBox>("dictionarySelector").SelectedIndex);
                 var dictMenu = g.Get<ToolStripMenuItem>("dictionaryToolStripMenuItem");
                 dictMenu.ShowDropDown();
+                Assert.DoesNotContain(dictMenu.DropDownItems.Cast<ToolStripItem>(), i => i.IsDisposed);
                 dictMenu.DropDownItems[1].PerformClick();
                 dictMenu.HideDropDown();
                 Assert.Equal("テスト辞書 - EBWin", g.Form.Text);
@@ -120,6 +122,7 @@ namespace EBWin4.Tests
                 var groupMenu = g.Get<ToolStripMenuItem>("groupToolStripMenuItem");
                 groupMenu.ShowDropDown();
                 Assert.Equal(new[] { "Group1(&0)", "Group2(&1)", "Group3(&2)" }, groupMenu.DropDownItems.Cast<ToolStripItem>().Select(i => i.Text).ToArray());
+                Assert.DoesNotContain(groupMenu.DropDownItems.Cast<ToolStripItem>(), i => i.IsDisposed);
                 groupMenu.DropDownItems[1].PerformClick();
                 groupMenu.HideDropDown();
                 Assert.Equal(2, buttons.Items.Count);
@@ -227,7 +230,7 @@ namespace EBWin4.Tests
             try
             {
                 WaitFor(() => Recent(data).Contains("\tapple\t第二辞"));
-                var second = Start("/S=banana");
+                var second = Start("/C=x", "/S=banana");
                 Assert.True(second.WaitForExit(30000));
                 Assert.Equal(0, second.ExitCode);
                 WaitFor(() => Recent(data).StartsWith(Bookmark.genMD5(TestBook.Catalog2)) && Recent(data).Contains("banana"));
