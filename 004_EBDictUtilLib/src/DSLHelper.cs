@@ -81,7 +81,7 @@ namespace EBDictUtilLib
                 }
                 DSL_Name = name;
 
-                FileStream stream = new FileStream(inpath, FileMode.Open);
+                using FileStream stream = new FileStream(inpath, FileMode.Open, FileAccess.Read);
                 GZipStream zipStream = null;
 
                 if (inpath.ToLower().EndsWith(".dz"))
@@ -115,9 +115,7 @@ namespace EBDictUtilLib
                     }
                 }
 
-                // Both streams are closed before ReadDSLHeader reopens the path. FileMode.Open
-                // asks for read-write access and shares only reads, so a second open would fail
-                // while this handle is held.
+                // Both streams are closed before ReadDSLHeader reopens the path.
                 if (zipStream != null)
                 {
                     zipStream.Close();
@@ -125,10 +123,10 @@ namespace EBDictUtilLib
                 stream.Close();
                 string encoding = encodingStr[DSL_Encoding];
                 this.ReadDSLHeader(inpath, encoding);
-                // Any non-empty #SOURCE_CODE_PAGE switches the reported encoding to ascii,
-                // whatever page it names. The header itself was already read with the BOM-based
-                // encoding.
-                if (DSL_Source_Code_Page.Length > 0)
+                // A non-empty #SOURCE_CODE_PAGE switches the reported encoding to ascii, whatever
+                // page it names, unless the file is UTF-16. The header itself was already read
+                // with the BOM-based encoding.
+                if (DSL_Source_Code_Page.Length > 0 && DSL_Encoding != 0)
                 {
                     DSL_Encoding = 2;
                 }
@@ -152,7 +150,7 @@ namespace EBDictUtilLib
         private void ReadDSLHeader(string path, string encoding)
         {
             string s;
-            char[] trim = new char[] { '"', ' ' };
+            char[] trim = new char[] { '"', ' ', '\t' };
             DSLStreamReader reader = new DSLStreamReader();
 
             reader.Open(path, encoding);
@@ -171,26 +169,26 @@ namespace EBDictUtilLib
 
                 if (s.StartsWith("#NAME"))
                 {
-                    // Each offset is the tag length plus one separator: "#NAME" is 5 characters,
-                    // so Substring(6). Trimming quotes and spaces turns #NAME "My Dict" into My
-                    // Dict.
-                    DSL_Name = s.Substring(6).Trim(trim);
+                    // Each offset is the tag length: "#NAME" is 5 characters, so Substring(5).
+                    // Trimming the separator and quotes turns #NAME "My Dict" into My Dict, and a
+                    // tag with no value gives an empty string.
+                    DSL_Name = s.Substring(5).Trim(trim);
                 }
                 else if (s.StartsWith("#INDEX_LANGUAGE"))
                 {
-                    DSL_Index_Language = s.Substring(16).Trim(trim);
+                    DSL_Index_Language = s.Substring(15).Trim(trim);
                 }
                 else if (s.StartsWith("#CONTENTS_LANGUAGE"))
                 {
-                    DSL_Contents_Language = s.Substring(19).Trim(trim);
+                    DSL_Contents_Language = s.Substring(18).Trim(trim);
                 }
                 else if (s.StartsWith("#INCLUDE"))
                 {
-                    DSL_Include = s.Substring(9).Trim(trim);
+                    DSL_Include = s.Substring(8).Trim(trim);
                 }
                 else if (s.StartsWith("#SOURCE_CODE_PAGE"))
                 {
-                    DSL_Source_Code_Page = s.Substring(18).Trim(trim);
+                    DSL_Source_Code_Page = s.Substring(17).Trim(trim);
                 }
             }
             reader.Close();
@@ -327,6 +325,11 @@ namespace EBDictUtilLib
             if (keys.Count > 0)
             {
                 pos = reader.Position();
+                // Headwords with no body get an empty range at the end of the stream.
+                if (contents.Length == 0)
+                {
+                    spos = pos;
+                }
                 string keyword = ConvertKeyword(keys[0]);
                 string text = "";
                 int index_no = -1;
@@ -365,12 +368,12 @@ namespace EBDictUtilLib
         }
 
         /// <summary>
-        /// Removes braced text with a greedy match from the first '{' to the last '}' on the line,
-        /// then trims, so "a{b}c{d}e" becomes "ae". "{}" holds no character, so it stays.
+        /// Removes each braced part with a lazy match, then trims, so "a{b}c{d}e" becomes "ace".
+        /// "{}" holds no character, so it stays.
         /// </summary>
         public static string ConvertKeyword(string s)
         {
-            return Regex.Replace(s, @"\{.+\}", "").Trim();
+            return Regex.Replace(s, @"\{.+?\}", "").Trim();
         }
     }
 
@@ -407,7 +410,7 @@ namespace EBDictUtilLib
         public int Open(String path, String encoding)
         {
             int ret = 0;
-            fs = new FileStream(path, FileMode.Open);
+            fs = new FileStream(path, FileMode.Open, FileAccess.Read);
             if (path.ToLower().EndsWith(".dz"))
             {
                 bDictzip = true;
@@ -514,6 +517,7 @@ namespace EBDictUtilLib
         {
             string s = "";
             int n = 0;
+            long start_position = m_position;
             while (true)
             {
                 byte ch = GetByte();
@@ -551,7 +555,7 @@ namespace EBDictUtilLib
                 if (encoding == "utf-8")
                 {
                     int start = 0;
-                    if ((m_position == 3) && (n >= 3))
+                    if ((start_position == 0) && (n >= 3))
                     {
                         if ((sb_buffer[0] == 0xef) && (sb_buffer[1] == 0xbb) && (sb_buffer[2] == 0xbf))
                         {

@@ -14,6 +14,13 @@ namespace EBDictUtilLib
         /// </summary>
         private bool bNewDict;
         private Dictionary mDictionary;
+        /// <summary>
+        /// Header fields the dialog does not show, as read from the file picked in edit mode.
+        /// </summary>
+        private string subtitle = "";
+        private string copyright = "";
+        private string isbn = "";
+        private string productid = "";
 
         public EditInfoDialog(EBLibCLR.Dictionary pDictionary, bool pNewDict)
         {
@@ -71,22 +78,24 @@ namespace EBDictUtilLib
                 else
                 {
                     string title = "";
-                    string subtitle = "";
-                    string copyright = "";
                     string booksubtitle = "";
                     string edition = "";
                     string seriestitle = "";
                     string bookauthor = "";
                     string pubdate = "";
                     string publisher = "";
-                    string isbn = "";
-                    string productid = "";
                     int indexmask = 0;
                     int textype = 0;
                     // The file is opened only to read the header and is closed right after.
                     mDictionary.SQLOpen(pathTextBox.Text);
-                    mDictionary.SQLGetHeader(ref title, ref subtitle, ref copyright, ref booksubtitle, ref edition, ref seriestitle, ref bookauthor, ref pubdate, ref publisher, ref isbn, ref productid, ref indexmask, ref textype);
-                    mDictionary.SQLClose();
+                    try
+                    {
+                        mDictionary.SQLGetHeader(ref title, ref subtitle, ref copyright, ref booksubtitle, ref edition, ref seriestitle, ref bookauthor, ref pubdate, ref publisher, ref isbn, ref productid, ref indexmask, ref textype);
+                    }
+                    finally
+                    {
+                        mDictionary.SQLClose();
+                    }
                     titleTextBox.Text = title;
                     booksubtitleTextBox.Text = booksubtitle;
                     editionTextBox.Text = edition;
@@ -128,8 +137,9 @@ namespace EBDictUtilLib
         }
 
         /// <summary>
-        /// Header fields the dialog does not show are passed as empty strings. In edit mode the
-        /// file is opened only for the update.
+        /// Header fields the dialog does not show are passed as empty strings for a new file and
+        /// keep the values read from the header in edit mode. In edit mode the file is opened only
+        /// for the update.
         /// </summary>
         private void saveDictionary()
         {
@@ -147,8 +157,14 @@ namespace EBDictUtilLib
             else
             {
                 mDictionary.SQLOpen(pathTextBox.Text);
-                mDictionary.SQLUpdateHeader(titleTextBox.Text, "", "", booksubtitleTextBox.Text, editionTextBox.Text, seriestitleTextBox.Text, bookauthorTextBox.Text, pubdateTextBox.Text, publisherTextBox.Text, "", "", indexmask, textype);
-                mDictionary.SQLClose();
+                try
+                {
+                    mDictionary.SQLUpdateHeader(titleTextBox.Text, subtitle, copyright, booksubtitleTextBox.Text, editionTextBox.Text, seriestitleTextBox.Text, bookauthorTextBox.Text, pubdateTextBox.Text, publisherTextBox.Text, isbn, productid, indexmask, textype);
+                }
+                finally
+                {
+                    mDictionary.SQLClose();
+                }
             }
         }
 

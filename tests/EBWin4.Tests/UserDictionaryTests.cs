@@ -47,7 +47,9 @@ namespace EBWin4.Tests
             string dsl = Path.Combine(data, "words.dsl");
             File.WriteAllText(dsl, Dsl, Encoding.Unicode);
             var d = NewDictionary(data);
-            string ebd = Import(d, dsl);
+            string ebd;
+            using (File.OpenRead(dsl))
+                ebd = Import(d, dsl);
             Assert.Equal(Path.Combine(data, "words.dsl.ebd"), ebd);
             d.AddCatalog(ebd);
             d.SelectDictionary(0);
@@ -69,6 +71,7 @@ namespace EBWin4.Tests
             Assert.Equal(new[] { "plums" }, TestBook.Titles(d));
             d.SelectSearchMethod(1);
             Assert.Equal(0, d.SearchWord("ear"));
+            Assert.Equal("make", DSLHelper.ConvertKeyword("{to }make{s}"));
         }
 
         [Fact]
@@ -111,6 +114,13 @@ namespace EBWin4.Tests
             Assert.EndsWith("\\e.ebd", helper.ParseDSL(f, true)["Output_Path"]);
             File.WriteAllText(f, "#SOURCE_CODE_PAGE \"Latin\"\r\n" + Dsl, new UTF8Encoding(false));
             Assert.Equal("2", helper.ParseDSL(f, false)["Encoding"]);
+            File.WriteAllText(f, "#SOURCE_CODE_PAGE \"Latin\"\r\n" + Dsl, Encoding.Unicode);
+            Assert.Equal("0", helper.ParseDSL(f, false)["Encoding"]);
+            File.WriteAllText(f, Dsl, new UTF8Encoding(true));
+            var reader = new DSLStreamReader();
+            reader.Open(f, "utf-8");
+            Assert.Equal("#NAME \"Test DSL\"", reader.ReadLine("utf-8"));
+            reader.Close();
         }
 
         static T Field<T>(object o, string name) =>
@@ -122,7 +132,11 @@ namespace EBWin4.Tests
             using (var dlg = new EditInfoDialog(d, newDict))
             {
                 dlg.Show();
-                Field<TextBox>(dlg, "pathTextBox").Text = path;
+                if (newDict)
+                    Field<TextBox>(dlg, "pathTextBox").Text = path;
+                else
+                    Gui.Modal(() => Field<Button>(dlg, "selectFileButton").PerformClick(),
+                        f => f.GetType().FullName.Contains("CommonDialog"), f => WindowJobTests.PickFile(f, path));
                 Field<TextBox>(dlg, "titleTextBox").Text = title;
                 Field<TextBox>(dlg, "editionTextBox").Text = "2nd";
                 Field<CheckBox>(dlg, "prefixSearchCheckBox").Checked = prefix;
@@ -176,14 +190,16 @@ namespace EBWin4.Tests
             d.AddCatalog(ebd);
             Assert.False(d.HaveSearchMethod(0, 0));
             Assert.True(d.HaveSearchMethod(0, 2));
+            d.SQLOpen(ebd);
+            d.SQLUpdateHeader("FIRST", "Sub", "(C) Roe", "", "", "", "", "", "", "ISBN1", "P1", 0, 0);
+            d.SQLClose();
             SaveInfo(d, false, ebd, "SECOND", true, true, true, 1);
             string[] h = new string[11];
             int mask = 0, type = 0;
             d.SQLOpen(ebd);
             d.SQLGetHeader(ref h[0], ref h[1], ref h[2], ref h[3], ref h[4], ref h[5], ref h[6], ref h[7], ref h[8], ref h[9], ref h[10], ref mask, ref type);
             d.SQLClose();
-            Assert.Equal("SECOND", h[0]);
-            Assert.Equal("2nd", h[4]);
+            Assert.Equal(new[] { "SECOND", "Sub", "(C) Roe", "2nd", "ISBN1", "P1" }, new[] { h[0], h[1], h[2], h[4], h[9], h[10] });
             Assert.Equal(1 | 4 | 16, mask);
             Assert.Equal(1, type);
             d.ClearGroup();

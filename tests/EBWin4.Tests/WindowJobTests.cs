@@ -70,7 +70,7 @@ namespace EBWin4.Tests
         }
 
         /// <summary>Picks a file in Mono's file dialog: types its name and presses the dialog's accept button.</summary>
-        static void PickFile(Form dialog, string path)
+        internal static void PickFile(Form dialog, string path)
         {
             var all = dialog.Controls.Cast<Control>().SelectMany(Flatten).ToList();
             all.OfType<ComboBox>().First(c => c.Name == "fileNameComboBox" || c.DropDownStyle == ComboBoxStyle.DropDown).Text = path;
