@@ -40,7 +40,7 @@ namespace EBWin4
                                     // A key looks like "u" plus hex digits. Entries with fewer
                                     // than two hex digits are skipped, and a non-hex key throws
                                     // FormatException out of Load.
-                                    if (item[0].Substring(0, 1) == "u")
+                                    if (item[0].StartsWith("u", StringComparison.Ordinal))
                                     {
                                         if (item[0].Length >= 3)
                                         {

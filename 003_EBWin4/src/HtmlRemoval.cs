@@ -94,9 +94,8 @@ namespace EBWin4
                 int len = m[i].Length;
                 sb.Append(source.Substring(st, idx - st));
                 int num = Int32.Parse(ent.Substring(2, len - 3));
-                // The cast keeps only the low 16 bits, so a code above 0xFFFF does not produce its
-                // surrogate pair.
-                sb.Append(((char)num).ToString());
+                // A code above 0xFFFF becomes its surrogate pair; the cast serves the others.
+                sb.Append(num > 0xFFFF && num <= 0x10FFFF ? char.ConvertFromUtf32(num) : ((char)num).ToString());
                 st = idx + len;
             }
             if(st < source.Length)

@@ -29,9 +29,9 @@ namespace EBWin4
                 string filepath = ent.Substring(ifile, len - ifile-1);
                 sb.Append(source.Substring(st, idx - st));
                 string br = fileToBase64(filepath);
-                // The MIME subtype is the last three characters of the path, with "jpg" mapped to
-                // "jpeg". A ".BMP" path gives "image/BMP".
-                string ext = filepath.Substring(filepath.Length - 3);
+                // The MIME subtype is the path's extension in lower case, with "jpg" mapped to
+                // "jpeg". A ".BMP" path gives "image/bmp".
+                string ext = Path.GetExtension(filepath).TrimStart('.').ToLower();
 
                 if (ext.CompareTo("jpg") == 0)
                 {
