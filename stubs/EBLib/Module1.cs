@@ -44,6 +44,15 @@ public static unsafe class Module1
         return p;
     }
 
+    // destruction: closes what the object holds and releases it; the caller frees the block
+    public static void Destroy(CDictionary* p)
+    {
+        ga(p);
+        E(p).ClearGroup();
+        GCHandle.FromIntPtr(p->handle).Free();
+    }
+    public static void Destroy(CEBFTS* p) => GCHandle.FromIntPtr(p->handle).Free();
+
     // paths and groups
     public static void SetDictionaryPath(CDictionary* p, string path) => E(p).DictionaryPath = path ?? "";
     public static void SetDictionaryPath2(CDictionary* p, string path) => E(p).DictionaryPath2 = path ?? "";

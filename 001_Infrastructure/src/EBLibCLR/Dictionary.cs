@@ -1124,10 +1124,24 @@ namespace EBLibCLR
         }
 
                 /// <summary>
-                /// Empty, so Dispose releases neither native pointer held by this class.
+                /// Destroys the full-text search object and the dictionary object and frees their
+                /// blocks with the sizes they were allocated with. Both pointers are then null, so
+                /// a second call does nothing.
                 /// </summary>
-                protected virtual void Dispose(bool disposing)
+                protected virtual unsafe void Dispose(bool disposing)
                 {
+                        if (this.pFTS != null)
+                        {
+                                Module1.Destroy(this.pFTS);
+                                Module1.delete((void*) this.pFTS, (ulong) 0x44L);
+                                this.pFTS = null;
+                        }
+                        if (this.pDictionary != null)
+                        {
+                                Module1.Destroy(this.pDictionary);
+                                Module1.delete((void*) this.pDictionary, (ulong) 0x25cL);
+                                this.pDictionary = null;
+                        }
                 }
 
         // <summary>
