@@ -90,22 +90,22 @@ namespace EBWin4
                     text = (i + 1).ToString();
                 }
 
-                int num = mDictionary.ComplexItemCount(m_dictNumber, i);
+                int itemCount = mDictionary.ComplexItemCount(m_dictNumber, i);
                 // okButton_Click and ComplexSearch take at most five fields, so extra items get no
                 // input box.
-                if (num > 5)
+                if (itemCount > 5)
                 {
-                    num = 5;
+                    itemCount = 5;
                 }
 
-                m_nGrpItems[i] = num;
+                m_nGrpItems[i] = itemCount;
                 TabPage tabPage = new TabPage(text);
                 tabControl1.TabPages.Add(tabPage);
-                for (int j = 0; j < num; j++)
+                for (int j = 0; j < itemCount; j++)
                 {
-                    string text2 = mDictionary.ComplexItemTitle(m_dictNumber, i, j);
+                    string itemTitle = mDictionary.ComplexItemTitle(m_dictNumber, i, j);
                     Label label = new Label();
-                    label.Text = text2;
+                    label.Text = itemTitle;
                     label.Width = 280;
                     // Each row is 48 px scaled by DPI, with the label 12 px and the box 36 px
                     // below the row top. For example, j = 2 at scale 1.5 gives 144 + 12 = 156 for
@@ -117,10 +117,10 @@ namespace EBWin4
                     m_editBoxTable[i, j] = textBox;
                     textBox.Location = new Point(5, (int)(j * 48 * m_dpiScale) + 24 + 12);
                     tabPage.Controls.Add(textBox);
-                    string text3 = mDictionary.ComplexCandidate(m_dictNumber, i, j);
-                    if (text3 != null && text3.Length > 0)
+                    string candidate = mDictionary.ComplexCandidate(m_dictNumber, i, j);
+                    if (candidate != null && candidate.Length > 0)
                     {
-                        m_menuString[i, j] = text3;
+                        m_menuString[i, j] = candidate;
                         Button button = new Button();
                         button.Width = 24;
                         button.Text = ">";
@@ -137,21 +137,21 @@ namespace EBWin4
 
         private void candidateButton_Click(object sender, EventArgs e)
         {
-            string text = ((Button)sender).Name;
+            string name = ((Button)sender).Name;
             // Splits the name after "bt" at its '_', so indexes of any length are read back.
-            string[] array = text.Substring(2).Split('_');
-            int num = int.Parse(array[0]);
-            int num2 = int.Parse(array[1]);
-            m_curGrp = num;
-            m_curGrpItem = num2;
-            string text2 = m_menuString[num, num2];
-            if (text2 != null)
+            string[] indexes = name.Substring(2).Split('_');
+            int group = int.Parse(indexes[0]);
+            int item = int.Parse(indexes[1]);
+            m_curGrp = group;
+            m_curGrpItem = item;
+            string menuString = m_menuString[group, item];
+            if (menuString != null)
             {
                 ((Button)sender).ContextMenu?.Dispose();
                 ContextMenu contextMenu = new ContextMenu();
                 // The menu is rebuilt from the markup on every click, with no htmlString, so
                 // top-level items have no Tag.
-                parseMenu(contextMenu.MenuItems, text2, null);
+                parseMenu(contextMenu.MenuItems, menuString, null);
                 ((Button)sender).ContextMenu = contextMenu;
                 // Shown at the cursor, converted to this form's client coordinates.
                 Point location = base.PointToClient(Control.MousePosition);
@@ -174,24 +174,24 @@ namespace EBWin4
             stringBuilder.Replace("]>", "");
             stringBuilder.Replace("</MENU[", "\n");
             stringBuilder.Replace("\r", "");
-            string[] array = stringBuilder.ToString().Split(new string[]
+            string[] lines = stringBuilder.ToString().Split(new string[]
             {
                 "\n"
             }, StringSplitOptions.None);
-            string[] array2 = null;
+            string[] htmlLines = null;
             if (htmlString != null)
             {
-                array2 = htmlString.Split(new string[]
+                htmlLines = htmlString.Split(new string[]
                 {
                     "\n"
                 }, StringSplitOptions.None);
             }
-            string[] array3 = new string[array.Length];
-            int num = 0;
-            int num2 = 0;
-            for (int i = 0; i < array.Length; i++)
+            string[] labels = new string[lines.Length];
+            int count = 0;
+            int htmlLine = 0;
+            for (int i = 0; i < lines.Length; i++)
             {
-                if (array[i].Length == 0)
+                if (lines[i].Length == 0)
                 {
                     break;
                 }
@@ -200,24 +200,24 @@ namespace EBWin4
                 menuItem.MeasureItem += new MeasureItemEventHandler(MenuItem_MeasureItem);
                 menuItem.DrawItem += new DrawItemEventHandler(MenuItem_DrawItem);
                 menuItem.OwnerDraw = true;
-                menuItem.Text = array[i];
+                menuItem.Text = lines[i];
                 menuItem.Click += new EventHandler(contextmenu_Click);
-                array3[num] = array[i];
+                labels[count] = lines[i];
                 // Consumes the address line that belongs to this label, so the loop moves two
                 // lines per item.
                 i++;
                 // The address line is hex: 8 digits, one separator, then 4 digits. For example,
                 // "00000123:0045" gives 291 and 69.
-                int num3 = Convert.ToInt32(array[i].Substring(0, 8), 16);
-                int num4 = Convert.ToInt32(array[i].Substring(9, 4), 16);
+                int page = Convert.ToInt32(lines[i].Substring(0, 8), 16);
+                int offset = Convert.ToInt32(lines[i].Substring(9, 4), 16);
                 // A nonzero first part points to a nested candidate list. It is read both raw, for
                 // the labels, and rendered, for the Tags, and then parsed as a submenu.
-                if (num3 > 0)
+                if (page > 0)
                 {
-                    string rawTextByAddr = mDictionary.GetRawTextByAddr(m_dictNumber, num3, num4);
+                    string rawTextByAddr = mDictionary.GetRawTextByAddr(m_dictNumber, page, offset);
                     if (rawTextByAddr != null && rawTextByAddr.Length > 0)
                     {
-                        string textByAddr = mDictionary.GetTextByAddr(m_dictNumber, (uint)num3, num4);
+                        string textByAddr = mDictionary.GetTextByAddr(m_dictNumber, (uint)page, offset);
                         if (rawTextByAddr != null && rawTextByAddr.Length > 0)
                         {
                             parseMenu(menuItem.MenuItems, rawTextByAddr, textByAddr);
@@ -225,13 +225,13 @@ namespace EBWin4
                     }
                 }
 
-                if (array2 != null && num2 < array2.Length)
+                if (htmlLines != null && htmlLine < htmlLines.Length)
                 {
-                    menuItem.Tag = array2[num2++];
+                    menuItem.Tag = htmlLines[htmlLine++];
                 }
 
                 items.Add(menuItem);
-                num++;
+                count++;
             }
         }
 
@@ -279,13 +279,13 @@ namespace EBWin4
             }
 
             // Vertical offset that centres one line of menu font in the item.
-            int num = (e.Bounds.Height - SystemInformation.MenuFont.Height) / 2;
+            int textTop = (e.Bounds.Height - SystemInformation.MenuFont.Height) / 2;
             if (menuItem.ShowShortcut && menuItem.Shortcut != Shortcut.None)
             {
                 string text = TypeDescriptor.GetConverter(typeof(Keys)).ConvertToString((Keys)menuItem.Shortcut);
-                int num2 = (int)e.Graphics.MeasureString(text, SystemInformation.MenuFont, 2147483647, stringFormat).Width;
+                int shortcutWidth = (int)e.Graphics.MeasureString(text, SystemInformation.MenuFont, int.MaxValue, stringFormat).Width;
                 // Shortcut text is right-aligned, ending 24 px inside the item's right edge.
-                e.Graphics.DrawString(text, SystemInformation.MenuFont, solidBrush, e.Bounds.Right - num2 - 24, e.Bounds.Top + num, stringFormat);
+                e.Graphics.DrawString(text, SystemInformation.MenuFont, solidBrush, e.Bounds.Right - shortcutWidth - 24, e.Bounds.Top + textTop, stringFormat);
             }
 
             solidBrush.Dispose();
@@ -303,7 +303,7 @@ namespace EBWin4
             // A width of 1000 keeps each run on one line.
             bounds.Width = 1000f;
             int i;
-            int num = 0;
+            int count = 0;
             for (i = 0; i < source.Length; i++)
             {
                 char c = source[i];
@@ -312,10 +312,10 @@ namespace EBWin4
                     if (c != '&')
                     {
                         stringBuilder.Append(c);
-                        num++;
+                        count++;
                         // Literal characters stop at 65, and the text gathered so far is drawn
                         // after the loop.
-                        if (num > 64)
+                        if (count > 64)
                         {
                             break;
                         }
@@ -347,17 +347,17 @@ namespace EBWin4
 
                         if (string.CompareOrdinal(source, i, "&#", 0, 2) == 0)
                         {
-                            int num2 = source.Substring(i + 2).IndexOf(';');
-                            string text = char.ConvertFromUtf32(int.Parse(source.Substring(i + 2, num2)));
+                            int semicolon = source.Substring(i + 2).IndexOf(';');
+                            string text = char.ConvertFromUtf32(int.Parse(source.Substring(i + 2, semicolon)));
                             stringBuilder.Append(text);
                             // Moves to the ';' here, and the loop increment steps past it.
-                            i += num2 + 2;
+                            i += semicolon + 2;
                             continue;
                         }
 
                         stringBuilder.Append(c);
-                        num++;
-                        if (num > 64)
+                        count++;
+                        if (count > 64)
                         {
                             break;
                         }
@@ -376,15 +376,15 @@ namespace EBWin4
                     stringBuilder.Clear();
                 }
 
-                int num3 = source.Substring(i).IndexOf('>');
+                int tagEnd = source.Substring(i).IndexOf('>');
                 if (source.Substring(i, 4).CompareTo("<img") == 0)
                 {
-                    string source2 = source.Substring(i, num3 + 1);
-                    bounds.X += drawGaijiBMP(source2, e, bounds);
+                    string tag = source.Substring(i, tagEnd + 1);
+                    bounds.X += drawGaijiBMP(tag, e, bounds);
                 }
 
                 // Skips to the closing '>' of the tag.
-                i += num3;
+                i += tagEnd;
             }
 
             if (stringBuilder.Length > 0)
@@ -402,7 +402,7 @@ namespace EBWin4
             int height = 0;
             int width = 0;
             string filename = null;
-            int num;
+            int quote;
             int i;
             for (i = 0; i < source.Length; i++)
             {
@@ -420,29 +420,29 @@ namespace EBWin4
                 if (source.Substring(i, 7).CompareTo("height=") == 0)
                 {
                     i += 8;
-                    num = source.Substring(i).IndexOf('"');
-                    height = int.Parse(source.Substring(i, num));
-                    i += num;
+                    quote = source.Substring(i).IndexOf('"');
+                    height = int.Parse(source.Substring(i, quote));
+                    i += quote;
                     continue;
                 }
 
                 if (source.Substring(i, 6).CompareTo("width=") == 0)
                 {
                     i += 7;
-                    num = source.Substring(i).IndexOf('"');
-                    width = int.Parse(source.Substring(i, num));
-                    i += num;
+                    quote = source.Substring(i).IndexOf('"');
+                    width = int.Parse(source.Substring(i, quote));
+                    i += quote;
                     continue;
                 }
 
                 if (source.Substring(i, 4).CompareTo("src=") == 0)
                 {
                     i += 5;
-                    num = source.Substring(i).IndexOf('"');
+                    quote = source.Substring(i).IndexOf('"');
                     // The first 7 characters of the src value are dropped before it is used as a
                     // file name.
-                    filename = source.Substring(i + 7, num - 7);
-                    i += num;
+                    filename = source.Substring(i + 7, quote - 7);
+                    i += quote;
                     continue;
                 }
             }
@@ -452,7 +452,7 @@ namespace EBWin4
                 try
                 {
                     Image image = Image.FromFile(filename);
-                    e.Graphics.DrawImage(image, rect.X, rect.Y, (float)width, (float)height);
+                    e.Graphics.DrawImage(image, rect.X, rect.Y, width, height);
                     image.Dispose();
                 }
                 catch
@@ -494,15 +494,15 @@ namespace EBWin4
                 return;
             }
 
-            string arg = "";
-            string arg2 = "";
-            string arg3 = "";
-            string arg4 = "";
-            string arg5 = "";
+            string entry1 = "";
+            string entry2 = "";
+            string entry3 = "";
+            string entry4 = "";
+            string entry5 = "";
             // Each field's trimmed text goes to the matching argument position. Fields the group
             // lacks stay "".
-            int num = m_nGrpItems[selectedIndex];
-            for (int i = 0; i < num; i++)
+            int itemCount = m_nGrpItems[selectedIndex];
+            for (int i = 0; i < itemCount; i++)
             {
                 switch (i)
                 {
@@ -512,7 +512,7 @@ namespace EBWin4
                             if (obj != null)
                             {
                                 TextBox textBox = (TextBox)obj;
-                                arg = textBox.Text.Trim();
+                                entry1 = textBox.Text.Trim();
                             }
 
                             break;
@@ -522,8 +522,8 @@ namespace EBWin4
                             object obj = m_editBoxTable[selectedIndex, i];
                             if (obj != null)
                             {
-                                TextBox textBox2 = (TextBox)obj;
-                                arg2 = textBox2.Text.Trim();
+                                TextBox textBox = (TextBox)obj;
+                                entry2 = textBox.Text.Trim();
                             }
 
                             break;
@@ -533,8 +533,8 @@ namespace EBWin4
                             object obj = m_editBoxTable[selectedIndex, i];
                             if (obj != null)
                             {
-                                TextBox textBox3 = (TextBox)obj;
-                                arg3 = textBox3.Text.Trim();
+                                TextBox textBox = (TextBox)obj;
+                                entry3 = textBox.Text.Trim();
                             }
 
                             break;
@@ -544,8 +544,8 @@ namespace EBWin4
                             object obj = m_editBoxTable[selectedIndex, i];
                             if (obj != null)
                             {
-                                TextBox textBox4 = (TextBox)obj;
-                                arg4 = textBox4.Text.Trim();
+                                TextBox textBox = (TextBox)obj;
+                                entry4 = textBox.Text.Trim();
                             }
 
                             break;
@@ -555,8 +555,8 @@ namespace EBWin4
                             object obj = m_editBoxTable[selectedIndex, i];
                             if (obj != null)
                             {
-                                TextBox textBox5 = (TextBox)obj;
-                                arg5 = textBox5.Text.Trim();
+                                TextBox textBox = (TextBox)obj;
+                                entry5 = textBox.Text.Trim();
                             }
 
                             break;
@@ -565,14 +565,14 @@ namespace EBWin4
             }
 
             // No search runs when every field is blank.
-            if (arg.Length > 0 || arg2.Length > 0 || arg3.Length > 0 || arg4.Length > 0 || arg5.Length > 0)
+            if (entry1.Length > 0 || entry2.Length > 0 || entry3.Length > 0 || entry4.Length > 0 || entry5.Length > 0)
             {
                 // The hit limit is raised to 10000 only for this search and set back to m_maxHit
                 // afterwards. Incremental search is switched off first.
                 mDictionary.SetMaxHit(10000);
                 mDictionary.SetIncrementalSearch(0);
                 // The main window is told to refresh only when there are hits.
-                if (mDictionary.ComplexSearch(m_dictNumber, selectedIndex, arg, arg2, arg3, arg4, arg5) > 0)
+                if (mDictionary.ComplexSearch(m_dictNumber, selectedIndex, entry1, entry2, entry3, entry4, entry5) > 0)
                 {
                     this.RefreshEvent.Invoke(this, new EventArgs());
                 }
