@@ -34,7 +34,7 @@ namespace EBLibCLR
         {
             // Raw block of 0x25C (604) bytes; it must be at least as large as a CDictionary, or
             // the native side writes past the end.
-            CDictionary* pVar = (CDictionary*) Module1.@new((ulong) 0x25cL);
+            CDictionary* pVar = (CDictionary*) Module1.@new(0x25c);
 
             // Set in both branches after the work is done, so the finally block can tell a normal
             // exit from an exception.
@@ -60,7 +60,7 @@ namespace EBLibCLR
                 // sets flag.
                 if (!flag)
                 {
-                    Module1.delete((void*) pVar, (ulong) 0x25cL);
+                    Module1.delete(pVar, 0x25c);
                 }
             }
             // Every other member dereferences this pointer through Module1, so this method must
@@ -708,7 +708,7 @@ namespace EBLibCLR
                                 // Raw block of 0x44 (68) bytes for a CEBFTS. It uses the same
                                 // guarded pattern as InitializeDictionary, with the size passed to
                                 // delete matching the size allocated.
-                                CEBFTS* pVar = (CEBFTS*) Module1.@new((ulong) 0x44L);
+                                CEBFTS* pVar = (CEBFTS*) Module1.@new(0x44);
                                 bool flag = false;
                                 CEBFTS* objPtr;
                                 try
@@ -731,7 +731,7 @@ namespace EBLibCLR
                                         // null.
                                         if (!flag)
                                         {
-                                                Module1.delete((void*) pVar, (ulong) 0x44L);
+                                                Module1.delete(pVar, 0x44);
                                         }
                                 }
                                 this.pFTS = objPtr;
@@ -1133,13 +1133,13 @@ namespace EBLibCLR
                         if (this.pFTS != null)
                         {
                                 Module1.Destroy(this.pFTS);
-                                Module1.delete((void*) this.pFTS, (ulong) 0x44L);
+                                Module1.delete(this.pFTS, 0x44);
                                 this.pFTS = null;
                         }
                         if (this.pDictionary != null)
                         {
                                 Module1.Destroy(this.pDictionary);
-                                Module1.delete((void*) this.pDictionary, (ulong) 0x25cL);
+                                Module1.delete(this.pDictionary, 0x25c);
                                 this.pDictionary = null;
                         }
                 }

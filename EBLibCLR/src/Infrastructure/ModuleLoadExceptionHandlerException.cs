@@ -26,8 +26,7 @@ namespace Infrastructure
         {
             // This key must match the name GetObjectData writes; otherwise deserialization throws
             // because the value is missing.
-            string name = "NestedException";
-            this.NestedException = (Exception) info.GetValue(name, typeof(Exception));
+            this.NestedException = (Exception) info.GetValue("NestedException", typeof(Exception));
             GC.KeepAlive(this);
         }
 
@@ -43,10 +42,7 @@ namespace Infrastructure
             // Base data is written first so Message and InnerException round-trip along with the
             // nested exception.
             base.GetObjectData(info, context);
-            Exception nestedException = this.NestedException;
-            Type type = typeof(Exception);
-            string name = "NestedException";
-            info.AddValue(name, nestedException, type);
+            info.AddValue("NestedException", this.NestedException, typeof(Exception));
             GC.KeepAlive(this);
         }
 
@@ -54,8 +50,8 @@ namespace Infrastructure
         {
             // A missing nested or inner exception shows as empty text instead of throwing inside
             // ToString.
-            string str2 = !(this.NestedException == null) ? this.NestedException.ToString() : string.Empty;
-            string str = !(this.InnerException != null)
+            string nested = this.NestedException != null ? this.NestedException.ToString() : string.Empty;
+            string inner = this.InnerException == null
                 ? string.Empty
                 : this.InnerException.ToString();
             // The order must match formatString: type, message, primary (inner) exception, then
@@ -65,17 +61,17 @@ namespace Infrastructure
                 (this.Message != null
                     ? this.Message
                     : string.Empty),
-                (str != null
-                    ? str
+                (inner != null
+                    ? inner
                     : string.Empty),
-                (str2 != null
-                    ? str2
+                (nested != null
+                    ? nested
                     : string.Empty)
             };
 
-            string str3 = string.Format(ModuleLoadExceptionHandlerException.formatString, args);
+            string text = string.Format(ModuleLoadExceptionHandlerException.formatString, args);
             GC.KeepAlive(this);
-            return str3;
+            return text;
         }
 
         // Properties
