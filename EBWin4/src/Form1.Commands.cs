@@ -720,10 +720,7 @@ namespace EBWin4
             //最後の検索結果（一覧）をヒストリーに登録
             if (this.m_lastJump.page > 0)
             {
-                CPoint test;
-                test.x = test.y = 0;
-
-                mDictionary.addHistory(this.m_dictNumber, (int)m_lastJump.page, m_lastJump.offs, test.x, test.y);
+                mDictionary.addHistory(this.m_dictNumber, (int)m_lastJump.page, m_lastJump.offs, 0, 0);
             }
         }
 
@@ -855,17 +852,17 @@ namespace EBWin4
             // Unpacks the array built in MakeDSLIndex. The order and the casts must match it
             // exactly: four strings, then two Int32 values.
             Object[] paramlist = (Object[])e.Argument;
-            String m_input = (String)paramlist[0];
-            String m_output = (String)paramlist[1];
-            String m_encoding = (String)paramlist[2];
-            String m_title = (String)paramlist[3];
-            Int32 m_sortkey = (Int32)paramlist[4];
-            Int32 m_format = (Int32)paramlist[5];
+            String input = (String)paramlist[0];
+            String output = (String)paramlist[1];
+            String encoding = (String)paramlist[2];
+            String title = (String)paramlist[3];
+            Int32 sortkey = (Int32)paramlist[4];
+            Int32 format = (Int32)paramlist[5];
 
-            dslHelper.ImportFromDSLText(m_input, m_output, m_encoding, m_title, m_sortkey, m_format);
+            dslHelper.ImportFromDSLText(input, output, encoding, title, sortkey, format);
             // AddCatalog and setDictionaryNames update controls, so the finish step is marshalled
             // to the UI thread. Invoke blocks the worker until that step returns.
-            this.Invoke(new Action<String>(DoConvertAsync_finish), m_output);
+            this.Invoke(new Action<String>(DoConvertAsync_finish), output);
 
         }
 

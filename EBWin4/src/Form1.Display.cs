@@ -557,10 +557,10 @@ namespace EBWin4
 
                         if (0 < matchCollection.Count)
                         {
-                            foreach (var match in matchCollection)
+                            foreach (Match match in matchCollection)
                             {
                                 // キャプチャした値
-                                String val = ((Match)match).Groups[1].Value;
+                                String val = match.Groups[1].Value;
 
                                 if (!System.IO.File.Exists(System.IO.Path.Combine(files, val)))
                                 {
@@ -573,10 +573,10 @@ namespace EBWin4
                         matchCollection = pattern2.Matches(htmlString);
                         if (0 < matchCollection.Count)
                         {
-                            foreach (var match2 in matchCollection)
+                            foreach (Match match2 in matchCollection)
                             {
                                 // キャプチャした値
-                                String val2 = ((Match)match2).Groups[1].Value;
+                                String val2 = match2.Groups[1].Value;
 
                                 // Anchors starting with "#" are in-document jumps, not archived
                                 // files, so they are never extracted. Files already on disk are

@@ -428,7 +428,7 @@ namespace EBWin4
 
             List<ListViewItem> results = new List<ListViewItem>();
 
-            for (int i = 0; i < (int)m_bookmark.Count(); i++)
+            for (int i = 0; i < m_bookmark.Count(); i++)
             {
                 Bookmark.BookmarkItem t = m_bookmark.GetBookMark(i);
                 string title = t.dictname;
@@ -622,12 +622,12 @@ namespace EBWin4
             else if (e.Alt && e.KeyCode == System.Windows.Forms.Keys.Left)
             {
                 Select();
-                prevButton_Click(sender, e as EventArgs);
+                prevButton_Click(sender, e);
             }
             else if (e.Alt && e.KeyCode == System.Windows.Forms.Keys.Right)
             {
                 Select();
-                nextButton_Click(sender, e as EventArgs);
+                nextButton_Click(sender, e);
             }
             else if (((e.Control == false) && (e.KeyValue >= (int)System.Windows.Forms.Keys.A && e.KeyValue <= (int)System.Windows.Forms.Keys.Z)))
             {
@@ -1013,7 +1013,7 @@ namespace EBWin4
             EBType type = (EBType)mDictionary.GetEBType();
             if (type != EBType.T_PDIC && type != EBType.T_SQL && type != EBType.T_STAR && type != EBType.T_MDICT)
             {
-                var text = mDictionary.GetRawTextByAddr(m_dictNumber, (int)m_lastJump.page, (int)m_lastJump.offs);
+                var text = mDictionary.GetRawTextByAddr(m_dictNumber, (int)m_lastJump.page, m_lastJump.offs);
                 if (text == null) { return; }
 
                 TextDialog dialog = new TextDialog(text, "Tag Info [page=" + m_lastJump.page.ToString() + ":offs=" + m_lastJump.offs.ToString() + "]");

@@ -465,8 +465,8 @@ namespace EBWin4
         private bool TestBounds(Rectangle R)
         {
             if (MdiParent == null) {
-                foreach (Screen ø in Screen.AllScreens) {
-                    if (ø.Bounds.Contains(R)) {
+                foreach (Screen screen in Screen.AllScreens) {
+                    if (screen.Bounds.Contains(R)) {
                         return true;
                     }
                 }
@@ -713,7 +713,7 @@ namespace EBWin4
             // A 64-bit process, or a 32-bit process under WOW64 (PROCESSOR_ARCHITEW6432 set), uses
             // the x86 Program Files folder.
             if (8 == IntPtr.Size ||
-                (!String.IsNullOrEmpty((string)System.Environment.GetEnvironmentVariable("PROCESSOR_ARCHITEW6432"))))
+                (!String.IsNullOrEmpty(System.Environment.GetEnvironmentVariable("PROCESSOR_ARCHITEW6432"))))
             {
                 progFilesPath = Environment.GetFolderPath(System.Environment.SpecialFolder.ProgramFilesX86) + "\\" + PROGNAME;
             }

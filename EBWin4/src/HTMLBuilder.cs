@@ -40,11 +40,11 @@ namespace EBWin4
                 // When searching all dictionaries, every dictionary's stylesheet is linked because
                 // results may come from any of them. Otherwise only the current one is linked, and
                 // an out-of-range current number links none.
-                for (int num = 0; num < _dictionary.GetDictionaryCount(); num++)
+                for (int dictNo = 0; dictNo < _dictionary.GetDictionaryCount(); dictNo++)
                 {
                     // The stylesheet sits beside the catalog and is named after the dictionary's
                     // dir name, e.g. C:\dic\CATALOGS with dir name X gives C:\dic\X.css.
-                    string cssFile = Path.GetDirectoryName(_dictionary.GetCatalog(num)) + "\\" + _dictionary.GetDirName(num) + ".css";
+                    string cssFile = Path.GetDirectoryName(_dictionary.GetCatalog(dictNo)) + "\\" + _dictionary.GetDirName(dictNo) + ".css";
                     if (File.Exists(cssFile))
                     {
                         // Backslashes become slashes for the href, e.g. C:/dic/X.css.
@@ -54,10 +54,10 @@ namespace EBWin4
             }
             else
             {
-                int num = _dictionary.GetCurrentDictionaryNumber();
-                if (num >= 0 && num < _dictionary.GetDictionaryCount())
+                int dictNo = _dictionary.GetCurrentDictionaryNumber();
+                if (dictNo >= 0 && dictNo < _dictionary.GetDictionaryCount())
                 {
-                    string cssFile = Path.GetDirectoryName(_dictionary.GetCatalog(num)) + "\\" + _dictionary.GetDirName(num) + ".css";
+                    string cssFile = Path.GetDirectoryName(_dictionary.GetCatalog(dictNo)) + "\\" + _dictionary.GetDirName(dictNo) + ".css";
                     if (File.Exists(cssFile))
                     {
                         cssbuilder.Append("<link href=\"" + cssFile.Replace(@"\", "/") + "\" rel=\"stylesheet\">\n");

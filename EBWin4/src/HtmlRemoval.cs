@@ -18,15 +18,15 @@ namespace EBWin4
             bool inTag = false;
             for (int i = 0; i < source.Length; i++)
             {
-                var let = source[i];
-                if (let == '<')
+                var c = source[i];
+                if (c == '<')
                 {
                     // The match is case-sensitive, so "<IMG" is dropped with no placeholder.
                     if (i + 4 <= source.Length && source.Substring(i, 4).CompareTo("<img") == 0)
                     {
                         // The tag is taken to end at the first '>' after this '<'.
-                        int inx = source.Substring(i).IndexOf('>');
-                        string str = ParseImg(source.Substring(i, inx + 1));
+                        int tagEnd = source.Substring(i).IndexOf('>');
+                        string str = ParseImg(source.Substring(i, tagEnd + 1));
                         sb.Append(str);
                     }
                     // inTag is still set so the img tag's own text is skipped after its
@@ -34,8 +34,8 @@ namespace EBWin4
                     inTag = true;
                     continue;
                 }
-                if (let == '>') { inTag = false; continue; }
-                if (!inTag) sb.Append(let);
+                if (c == '>') { inTag = false; continue; }
+                if (!inTag) sb.Append(c);
             }
             string result = sb.ToString();
             sb = null;
@@ -49,32 +49,32 @@ namespace EBWin4
             // Attributes are split on single spaces.
             string[] items = source.Split(' ');
 
-            foreach (string inx in items)
+            foreach (string attribute in items)
             {
-                if (inx.StartsWith("<img", StringComparison.Ordinal))
+                if (attribute.StartsWith("<img", StringComparison.Ordinal))
                 {
                     continue;
                 }
                 // The value is read without its quotes or a closing "/>" of the tag.
-                if (inx.StartsWith("height=", StringComparison.Ordinal))
+                if (attribute.StartsWith("height=", StringComparison.Ordinal))
                 {
-                    int.TryParse(inx.Substring(7).Trim('"', '/', '>'), out int height);
+                    int.TryParse(attribute.Substring(7).Trim('"', '/', '>'), out int height);
                 }
-                else if (inx.StartsWith("width=", StringComparison.Ordinal))
+                else if (attribute.StartsWith("width=", StringComparison.Ordinal))
                 {
-                    int.TryParse(inx.Substring(6).Trim('"', '/', '>'), out int width);
+                    int.TryParse(attribute.Substring(6).Trim('"', '/', '>'), out int width);
                 }
-                else if (inx.StartsWith("src=", StringComparison.Ordinal))
+                else if (attribute.StartsWith("src=", StringComparison.Ordinal))
                 {
-                    fname = inx.Substring(12, inx.Length - 15);
+                    fname = attribute.Substring(12, attribute.Length - 15);
                 }
             }
             if (fname != null)
             {
                 // Only the file name without folder or extension is kept, e.g. a src ending in
                 // img/pic.bmp gives "[pic]".
-                string base1 = Path.GetFileNameWithoutExtension(fname);
-                return "[" + base1 + "]";
+                string baseName = Path.GetFileNameWithoutExtension(fname);
+                return "[" + baseName + "]";
             }
             else
             {

@@ -28,9 +28,9 @@ namespace EBWin4
             Size imagesize = this.pictureBox1.Image.Size;
             // The window is sized to the image plus fixed margins, e.g. a 400x300 image gives
             // 416x364.
-            int wide = imagesize.Width + 16;
-            int inde = imagesize.Height + 38 + 26;
-            this.Size = new Size(wide, inde);
+            int width = imagesize.Width + 16;
+            int height = imagesize.Height + 38 + 26;
+            this.Size = new Size(width, height);
             // The title shows the pixel size, e.g. "400Wx300H".
             this.Text = imagesize.Width.ToString() + "Wx" + imagesize.Height.ToString() + "H";
         }

@@ -355,8 +355,8 @@ namespace EBWin4
 					//画像の箇所を取得して書き出す
 					if (drawString.Substring(i, 4).CompareTo("<img") == 0)
 					{
-						string tmp = drawString.Substring(i, right + 1);
-						rect.X += drawGaijiBMP(tmp, e, rect);
+						string tag = drawString.Substring(i, right + 1);
+						rect.X += drawGaijiBMP(tag, e, rect);
 					}
 					i += right; //取得したタグの分を足し込む
 				}

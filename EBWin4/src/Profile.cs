@@ -21,7 +21,7 @@ namespace EBWin4
 
 		public void Load(string path)
 		{
-			Dictionary<string, string> j = new Dictionary<string, string>();
+			Dictionary<string, string> section = new Dictionary<string, string>();
 			mList.Clear();
 			try
 			{
@@ -39,25 +39,25 @@ namespace EBWin4
 						{
 							// Comments gather in the section's COMMENT joined by CRLF. Save never
 							// writes COMMENT.
-							if (j.ContainsKey("COMMENT"))
+							if (section.ContainsKey("COMMENT"))
 							{
-								j["COMMENT"] = j["COMMENT"] + "\r\n" + line;
+								section["COMMENT"] = section["COMMENT"] + "\r\n" + line;
 							}
 							else
 							{
-								j["COMMENT"] = line;
+								section["COMMENT"] = line;
 							}
 						}
 						else if (line[0] == '[') //辞書
 						{
 							// Lines before the first '[' form a section without NAME, kept only if
 							// not empty.
-							if (j.Count > 0)
+							if (section.Count > 0)
 							{
-								mList.Add(j);
+								mList.Add(section);
 							}
-							j = new Dictionary<string, string>();
-							j["NAME"] = line;                      
+							section = new Dictionary<string, string>();
+							section["NAME"] = line;                      
 						}
 						else
 						{
@@ -70,39 +70,38 @@ namespace EBWin4
 								//各フィールド
 								if (sp[0].CompareTo("SKIPCODE") == 0) //優先フィールド
 								{
-									if (j.ContainsKey("SKIPCODE"))
+									if (section.ContainsKey("SKIPCODE"))
 									{
-										j["SKIPCODE"] = j["SKIPCODE"] + "\r\n" + line;
+										section["SKIPCODE"] = section["SKIPCODE"] + "\r\n" + line;
 									}
 									else
 									{
-										j["SKIPCODE"] = line;
+										section["SKIPCODE"] = line;
 									}
 								}
 								else if (sp[0].CompareTo("REPCODE") == 0)
 								{
-									if (j.ContainsKey("REPCODE"))
+									if (section.ContainsKey("REPCODE"))
 									{
-										j["REPCODE"] = j["REPCODE"] + "\r\n" + line;
+										section["REPCODE"] = section["REPCODE"] + "\r\n" + line;
 									}
 									else
 									{
-										j["REPCODE"] = line;
+										section["REPCODE"] = line;
 									}
 								}
 								else //非優先フィールド
 								{
-									ProfileItem val = new ProfileItem(sp[0], sp[1]);
 									// A repeated key overwrites the earlier value.
-									j[sp[0]] = sp[1];
+									section[sp[0]] = sp[1];
 								}
 							}
 						}
 					}
 
-					if (j.Count > 0)
+					if (section.Count > 0)
 					{
-						mList.Add(j);
+						mList.Add(section);
 					}
 				}
 			}
@@ -123,24 +122,24 @@ namespace EBWin4
 
             for (int i = 0; i < mList.Count; i++)
 			{
-				Dictionary<string, string> j = (Dictionary<string, string>)mList[i];
+				Dictionary<string, string> section = (Dictionary<string, string>)mList[i];
 
-				if (j.ContainsKey("NAME"))
+				if (section.ContainsKey("NAME"))
 				{
-					string val = j["NAME"];
+					string val = section["NAME"];
 					sw.WriteLine(val); 
 				}
 
-				if (j.ContainsKey("DICT"))
+				if (section.ContainsKey("DICT"))
 				{
-					string val = j["DICT"];
+					string val = section["DICT"];
 					// Order per section is the NAME line, then DICT, then the other keys. GAIJIMAP
 					// of "<NONE>" and empty values are omitted, and a blank line ends each
 					// section.
 					sw.WriteLine("DICT=" + val); //辞書名は最初に
 				}
 
-				foreach (KeyValuePair<string, string> kv in j)
+				foreach (KeyValuePair<string, string> kv in section)
 				{
 					if (kv.Key.CompareTo("NAME") != 0 &&
 						kv.Key.CompareTo("DICT") != 0 &&
@@ -177,12 +176,12 @@ namespace EBWin4
 		{
 			for (int i = 0; i < mList.Count; i++)
 			{
-				Dictionary<string, string> j = (Dictionary<string, string>)mList[i];
-				if (j.ContainsKey("DICT"))
+				Dictionary<string, string> section = (Dictionary<string, string>)mList[i];
+				if (section.ContainsKey("DICT"))
 				{
-					string d = j["DICT"];
+					string d = section["DICT"];
 					if (d != null && d.CompareTo(dirName) == 0)
-						return j;
+						return section;
 				}
 			}
 			return null;
@@ -198,10 +197,10 @@ namespace EBWin4
 
 			for (int i = 0; i < mList.Count; i++)
 			{
-				Dictionary<string, string> j = (Dictionary<string, string>)mList[i];
-				if (j.ContainsKey("DICT"))
+				Dictionary<string, string> section = (Dictionary<string, string>)mList[i];
+				if (section.ContainsKey("DICT"))
 				{
-					string d = j["DICT"];
+					string d = section["DICT"];
 					string nd = newMap["DICT"];
 					if (d != null && nd != null && d.CompareTo(nd) == 0)
 					{

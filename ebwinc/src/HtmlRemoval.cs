@@ -48,23 +48,23 @@ namespace EBWin4
         private string ParseImg(string source)
         {
             string gaiji_path = null;
-            string[] stuts = source.Split(' ');
-            foreach(var st in stuts)
+            string[] attributes = source.Split(' ');
+            foreach(var attribute in attributes)
             {
                 // Substring(0, n) throws on any token shorter than n characters.
-                if (st.Substring(0, 4).CompareTo("<img") != 0)
+                if (attribute.Substring(0, 4).CompareTo("<img") != 0)
                 {
-                    if(st.Substring(0, 7).CompareTo("height=") == 0)
+                    if(attribute.Substring(0, 7).CompareTo("height=") == 0)
                     {
-                        int height = Int32.Parse(st.Substring( 8, st.Length - 9));
+                        int height = Int32.Parse(attribute.Substring( 8, attribute.Length - 9));
                     }
-                    else if (st.Substring(0, 6).CompareTo("width=") == 0)
+                    else if (attribute.Substring(0, 6).CompareTo("width=") == 0)
                     {
-                        int width = Int32.Parse(st.Substring( 7, st.Length - 8));
+                        int width = Int32.Parse(attribute.Substring( 7, attribute.Length - 8));
                     }
-                    else if (st.Substring(0, 4).CompareTo("src=") == 0)
+                    else if (attribute.Substring(0, 4).CompareTo("src=") == 0)
                     {
-                        gaiji_path = st.Substring(12, st.Length - 15);
+                        gaiji_path = attribute.Substring(12, attribute.Length - 15);
                     }
                 }
             }

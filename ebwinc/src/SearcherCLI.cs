@@ -544,7 +544,6 @@ namespace EBWin4
             AssemblyName assemblyName = Assembly.GetEntryAssembly().GetName();
             string str_msg = assemblyName.Name + " Ver." + assemblyName.Version.ToString();
 
-            AssemblyCopyrightAttribute copyright = (AssemblyCopyrightAttribute)Attribute.GetCustomAttribute(Assembly.GetExecutingAssembly(), typeof(AssemblyCopyrightAttribute));
             Console.WriteLine(str_msg);
         }
 
