@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Text;
 using EBWin4.Properties;
+using EBLib;
 using EBLibCLR;
 using AxWMPLib;
 using ICSharpCode.SharpZipLib.Zip;
@@ -28,7 +29,7 @@ namespace EBWin4
 
             switch (m_listType)
             {
-                case 0:
+                case LIST_SEARCH_RESULT:
                     if (selectedItem < 0 || selectedItem >= mDictionary.GetCount())
                     {
                         break;
@@ -179,7 +180,7 @@ namespace EBWin4
                     }
 
                     break;
-                case 1:
+                case LIST_WEB_SEARCH:
                     if( (selectedItem < 0) || (selectedItem >= m_webDictionary.Count()) )
                     {
                         break;
@@ -697,12 +698,12 @@ namespace EBWin4
                 int lineGap = 125;
                 switch( m_LineGap )
                 {
-                    case 0: lineGap=117; break;
-                    case 1: lineGap=125; break;
-                    case 2: lineGap=133; break;
-                    case 3: lineGap=150; break;
-                    case 4: lineGap=175; break;
-                    case 5: lineGap=200; break;
+                    case LINEGAP_117: lineGap=117; break;
+                    case LINEGAP_125: lineGap=125; break;
+                    case LINEGAP_133: lineGap=133; break;
+                    case LINEGAP_150: lineGap=150; break;
+                    case LINEGAP_175: lineGap=175; break;
+                    case LINEGAP_200: lineGap=200; break;
                 }
 
                 string font = m_fontName;
@@ -810,7 +811,7 @@ namespace EBWin4
         private void showMenu()
         {
 
-            if (mDictionary.HaveSearchMethod(m_dictNumber, 8) == true)
+            if (mDictionary.HaveSearchMethod(m_dictNumber, (int)EB_Search_Methods.EB_SEARCH_MENU) == true)
             {
                 // 文字メニュー
                 String menu = mDictionary.GetMenu(m_dictNumber);
@@ -828,7 +829,7 @@ namespace EBWin4
                     WriteDocument(menu, m_dictNumber, EBType.T_DEFAULT);
                 }
             }
-            else if (mDictionary.HaveSearchMethod(m_dictNumber, 9) == true)
+            else if (mDictionary.HaveSearchMethod(m_dictNumber, (int)EB_Search_Methods.EB_SEARCH_CANDIDATE) == true)
             {
                 // 画像操作イベント付き文字メニュー
                 String menu = mDictionary.GetGraphicMenu(m_dictNumber);
@@ -938,8 +939,8 @@ namespace EBWin4
 
         private void showWebSearch()
         {
-            // List type 1 makes SelectListItem treat rows as web dictionaries.
-            m_listType = 1;
+            // This list type makes SelectListItem treat rows as web dictionaries.
+            m_listType = LIST_WEB_SEARCH;
             m_ListPane.SetContextMenuStrip( null );
             List<ListViewItem> webItems = new List<ListViewItem>();
             for( int i=0; i<m_webDictionary.Count(); i++ )

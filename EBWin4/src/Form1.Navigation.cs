@@ -27,7 +27,7 @@ namespace EBWin4
             m_seachMethodList = new ArrayList();
             m_seachMethodNameList = new ArrayList();
 
-            if ((m_SearchAllDict == 1) || mDictionary.HaveSearchMethod(m_dictNumber, 0))
+            if ((m_SearchAllDict == 1) || mDictionary.HaveSearchMethod(m_dictNumber, (int)EB_Search_Methods.EB_SEARCH_WORD))
             {
                 m_seachMethodList.Add((int)EB_Search_Methods.EB_SEARCH_INCREMENT);
                 m_seachMethodList.Add((int)EB_Search_Methods.EB_SEARCH_EXACTWORD);
@@ -38,25 +38,25 @@ namespace EBWin4
                 m_seachMethodNameList.Add(Properties.Resources.searchWord);
             }
 
-            if ((m_SearchAllDict == 1) || mDictionary.HaveSearchMethod(m_dictNumber, 1))
+            if ((m_SearchAllDict == 1) || mDictionary.HaveSearchMethod(m_dictNumber, (int)EB_Search_Methods.EB_SEARCH_ENDWORD))
             {
                 m_seachMethodList.Add((int)EB_Search_Methods.EB_SEARCH_ENDWORD);
                 m_seachMethodNameList.Add(Properties.Resources.searchEndword);
             }
 
-            if ((m_SearchAllDict == 1) || mDictionary.HaveSearchMethod(m_dictNumber, 3))
+            if ((m_SearchAllDict == 1) || mDictionary.HaveSearchMethod(m_dictNumber, (int)EB_Search_Methods.EB_SEARCH_KEYWORD))
             {
                 m_seachMethodList.Add((int)EB_Search_Methods.EB_SEARCH_KEYWORD);
                 m_seachMethodNameList.Add(Properties.Resources.searchCross);
             }
 
-            if ((m_SearchAllDict == 1) || mDictionary.HaveSearchMethod(m_dictNumber, 4))
+            if ((m_SearchAllDict == 1) || mDictionary.HaveSearchMethod(m_dictNumber, (int)EB_Search_Methods.EB_SEARCH_KEYWORD2))
             {
                 m_seachMethodList.Add((int)EB_Search_Methods.EB_SEARCH_KEYWORD2);
                 m_seachMethodNameList.Add(Properties.Resources.searchKeyword);
             }
 
-            if ((m_SearchAllDict == 0) && mDictionary.HaveSearchMethod(m_dictNumber, 7))
+            if ((m_SearchAllDict == 0) && mDictionary.HaveSearchMethod(m_dictNumber, (int)EB_Search_Methods.EB_SEARCH_MULTI))
             {
                 m_seachMethodList.Add((int)EB_Search_Methods.EB_SEARCH_MULTI);
                 m_seachMethodNameList.Add(Properties.Resources.searchMulti);
@@ -68,13 +68,13 @@ namespace EBWin4
                 m_ComplexPane.Clear();
             }
 
-            if (mDictionary.HaveSearchMethod(m_dictNumber, 8))
+            if (mDictionary.HaveSearchMethod(m_dictNumber, (int)EB_Search_Methods.EB_SEARCH_MENU))
             {
                 m_seachMethodList.Add((int)EB_Search_Methods.EB_SEARCH_MENU);
                 m_seachMethodNameList.Add(Resources.searchMenu);
             }
 
-            if (mDictionary.HaveSearchMethod(m_dictNumber, 9))
+            if (mDictionary.HaveSearchMethod(m_dictNumber, (int)EB_Search_Methods.EB_SEARCH_CANDIDATE))
             {
                 m_seachMethodList.Add((int)EB_Search_Methods.EB_SEARCH_CANDIDATE);
                 m_seachMethodNameList.Add(Resources.searchGraphMenu);

@@ -1,3 +1,4 @@
+using EBLib;
 using EBWin4.Properties;
 using Microsoft.Win32;
 using System;
@@ -55,7 +56,7 @@ namespace EBWin4
         private int m_maxHit = 10000;
         private int m_groupNo = 0;
         private int m_dictNumber = 0;
-        private int m_searchMethod = 0;
+        private int m_searchMethod = (int)EB_Search_Methods.EB_SEARCH_WORD;
         private int m_SearchAllDict = 0;
         private int m_IncrementalSearch = 0;
         private int m_ContinuousMode = 1;
@@ -88,8 +89,8 @@ namespace EBWin4
         private bool m_separator = true;
         private bool m_multiTab = true;
         private int m_tabTextLen = 16;
-        private int m_LineGap = 1;
-        private int m_Orientation = 0;
+        private int m_LineGap = LINEGAP_125;
+        private int m_Orientation = ORIENTATION_AUTO;
         private string m_searchWord = "";
         private string last_definition = "";
         private ADDRPTR m_lastJump = new ADDRPTR();
@@ -661,25 +662,25 @@ namespace EBWin4
                             switch (c)
                             {
                                 case 'p':
-                                    m_searchMethod = 0;
+                                    m_searchMethod = (int)EB_Search_Methods.EB_SEARCH_WORD;
                                     break;
                                 case 's':
-                                    m_searchMethod = 1;
+                                    m_searchMethod = (int)EB_Search_Methods.EB_SEARCH_ENDWORD;
                                     break;
                                 case 'e':
-                                    m_searchMethod = 2;
+                                    m_searchMethod = (int)EB_Search_Methods.EB_SEARCH_EXACTWORD;
                                     break;
                                 case 'c':
-                                    m_searchMethod = 3;
+                                    m_searchMethod = (int)EB_Search_Methods.EB_SEARCH_KEYWORD;
                                     break;
                                 case 'k':
-                                    m_searchMethod = 4;
+                                    m_searchMethod = (int)EB_Search_Methods.EB_SEARCH_KEYWORD2;
                                     break;
                                 case 'f':
-                                    m_searchMethod = 5;
+                                    m_searchMethod = (int)EB_Search_Methods.EB_SEARCH_FULLTEXT;
                                     break;
                                 case 'a':
-                                    m_searchMethod = 6;
+                                    m_searchMethod = (int)EB_Search_Methods.EB_SEARCH_SELECT;
                                     break;
                                 default:
                                     break;
