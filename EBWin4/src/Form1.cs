@@ -628,12 +628,12 @@ namespace EBWin4
                     }
                     else if (argu.CompareTo("#=") == 0)
                     {
-                        int temp = 0;
-                        if (int.TryParse(cmd.Substring(3), out temp))
+                        int dictNo = 0;
+                        if (int.TryParse(cmd.Substring(3), out dictNo))
                         {
-                            if ((0 <= temp) && (temp < mDictionary.GetDictionaryCount()) && (m_dictNumber != temp))
+                            if ((0 <= dictNo) && (dictNo < mDictionary.GetDictionaryCount()) && (m_dictNumber != dictNo))
                             {
-                                m_dictNumber = temp;
+                                m_dictNumber = dictNo;
                                 mDictionary.SelectDictionary(m_dictNumber);
                                 m_SearchAllDict = 0;
                                 // The selector list is offset by one from the dictionary numbers,
@@ -645,10 +645,10 @@ namespace EBWin4
                     else if (argu.CompareTo("C=") == 0)
                     {
                         // A value that is not a number is ignored.
-                        int temp = 0;
-                        if (int.TryParse(cmd.Substring(3), out temp))
+                        int searchAll = 0;
+                        if (int.TryParse(cmd.Substring(3), out searchAll))
                         {
-                            m_SearchAllDict = temp;
+                            m_SearchAllDict = searchAll;
                         }
                     }
                     else if (argu.CompareTo("M=") == 0)

@@ -28,7 +28,7 @@ namespace EBWin4
                 // file path
                 string filepath = ent.Substring(ifile, len - ifile-1);
                 sb.Append(source.Substring(st, idx - st));
-                string br = fileToBase64(filepath);
+                string base64 = fileToBase64(filepath);
                 // The MIME subtype is the path's extension in lower case, with "jpg" mapped to
                 // "jpeg". A ".BMP" path gives "image/bmp".
                 string ext = Path.GetExtension(filepath).TrimStart('.').ToLower();
@@ -38,7 +38,7 @@ namespace EBWin4
                     ext = "jpeg";
                 }
                 sb.Append("src=\"data:image/" + ext + ";base64,");
-                sb.Append(br);
+                sb.Append(base64);
                 sb.Append("\"");
                 st = idx + len;
             }
