@@ -832,10 +832,10 @@ namespace EBWin4
             String[] Enc = new String[] { "utf-16", "utf-8", "ascii" };
             String Encoding = Enc[enc];
 
-            // The timer is started before the worker so echoCallback2 can show progress while
-            // indexing runs. It is stopped in DoConvertAsync_finish. RunWorkerAsync throws while
-            // the worker is still busy, so only one index build runs at a time.
-            g_echoTimer2.Start();
+            // The timer is started before the worker so convertEchoCallback can show progress
+            // while indexing runs. It is stopped in DoConvertAsync_finish. RunWorkerAsync throws
+            // while the worker is still busy, so only one index build runs at a time.
+            g_convertEchoTimer.Start();
             g_ConvertWorker.RunWorkerAsync(new object[]
             {
                     fileName, //DSLフルパス
@@ -868,7 +868,7 @@ namespace EBWin4
 
         private void DoConvertAsync_finish(String outpath)
         {
-            g_echoTimer2.Stop();
+            g_convertEchoTimer.Stop();
             statusMessage.Text = "Indexing : " + dslHelper.Name + " : " + dslHelper.Count.ToString() + " records done!";
 
             mDictionary.AddCatalog(outpath);
@@ -880,7 +880,7 @@ namespace EBWin4
         /// Runs on the UI timer and reads dslHelper.Name and Count while the worker is still
         /// updating them.
         /// </summary>
-        private void echoCallback2(System.Object sender, EventArgs e)
+        private void convertEchoCallback(System.Object sender, EventArgs e)
         {
             statusMessage.Text = "Indexing : " + dslHelper.Name + " : " + dslHelper.Count.ToString();
         }

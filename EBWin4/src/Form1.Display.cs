@@ -553,38 +553,38 @@ namespace EBWin4
 
                         using ZipFile zf = new ZipFile(zipPath);
 
-                        Regex pattern = new Regex("<IMG SRC=\"(.+?)\"", RegexOptions.None);
-                        var matchCollection = pattern.Matches(htmlString);
+                        Regex imgPattern = new Regex("<IMG SRC=\"(.+?)\"", RegexOptions.None);
+                        var matchCollection = imgPattern.Matches(htmlString);
 
                         if (0 < matchCollection.Count)
                         {
                             foreach (Match match in matchCollection)
                             {
                                 // キャプチャした値
-                                String val = match.Groups[1].Value;
+                                String src = match.Groups[1].Value;
 
-                                if (!System.IO.File.Exists(System.IO.Path.Combine(files, val)))
+                                if (!System.IO.File.Exists(System.IO.Path.Combine(files, src)))
                                 {
-                                    Extract(zf, val, files);
+                                    Extract(zf, src, files);
                                 }
                             }
                         }
 
-                        Regex pattern2 = new Regex("<A HREF=\"(.+?)\"", RegexOptions.None);
-                        matchCollection = pattern2.Matches(htmlString);
+                        Regex linkPattern = new Regex("<A HREF=\"(.+?)\"", RegexOptions.None);
+                        matchCollection = linkPattern.Matches(htmlString);
                         if (0 < matchCollection.Count)
                         {
-                            foreach (Match match2 in matchCollection)
+                            foreach (Match match in matchCollection)
                             {
                                 // キャプチャした値
-                                String val2 = match2.Groups[1].Value;
+                                String href = match.Groups[1].Value;
 
                                 // Anchors starting with "#" are in-document jumps, not archived
                                 // files, so they are never extracted. Files already on disk are
                                 // not extracted again.
-                                if (!val2.StartsWith("#") && !System.IO.File.Exists(System.IO.Path.Combine(files, val2)))
+                                if (!href.StartsWith("#") && !System.IO.File.Exists(System.IO.Path.Combine(files, href)))
                                 {
-                                    Extract(zf, val2, files);
+                                    Extract(zf, href, files);
                                 }
                             }
                         }

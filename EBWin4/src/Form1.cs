@@ -108,7 +108,7 @@ namespace EBWin4
         private bool m_inDrawing = false;
         private ComplexSearchDialog cplx_dlg = null;
         private System.Windows.Threading.DispatcherTimer g_echoTimer = new System.Windows.Threading.DispatcherTimer();
-        private System.Windows.Threading.DispatcherTimer g_echoTimer2 = new System.Windows.Threading.DispatcherTimer();
+        private System.Windows.Threading.DispatcherTimer g_convertEchoTimer = new System.Windows.Threading.DispatcherTimer();
         private BackgroundWorker g_searchWorker = null;
         private BackgroundWorker g_ConvertWorker = null;
         private bool m_formLoaded = false;
@@ -401,8 +401,8 @@ namespace EBWin4
 
             g_ConvertWorker = new BackgroundWorker();
             g_ConvertWorker.DoWork += new DoWorkEventHandler(DoConvertAsync);
-            g_echoTimer2.Interval = new TimeSpan(200 * 10000); // 200ms
-            g_echoTimer2.Tick += new EventHandler(this.echoCallback2);
+            g_convertEchoTimer.Interval = new TimeSpan(200 * 10000); // 200ms
+            g_convertEchoTimer.Tick += new EventHandler(this.convertEchoCallback);
             
             // Major version 6 or above uses the AddClipboardFormatListener API, and the updates
             // arrive as WM_CLIPBOARDUPDATE in WndProc. Older systems fall back to ClipBoardWatcher
